@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class CallPanel : SecondaryPanelBase
+{
+    protected override void Awake()
+    {
+        base.Awake();
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class EvaluatePanel : SecondaryPanelBase
+{
+    protected override void Awake()
+    {
+        base.Awake();
+    }
+}

@@ -1,0 +1,13 @@
+using UnityEngine;
+public class MainMenuBtn : MonoBehaviour
+{
+
+    void Start()
+    {
+    }
+
+    void Update()
+    {
+
+    }
+}
