@@ -49,7 +49,8 @@ public class PartPanel : MonoBehaviour
     }
     private void SoundBtnOnClick()
     {
-      
+        gameObject.SetActive(false);
+        PatriarchCtrUIManager.Instance.SetPanelShow(PanelType.SoundP,true);
     }
     private void EvaluateBtnOnClick()
     {

@@ -82,6 +82,7 @@ public class PatriarchCtrUIManager : MonoBehaviour
         PanelDic[PanelType.EvaluateP] = transform.Find("Secondary/EvaluatePanel").gameObject;
         PanelDic[PanelType.TopToPayP] = transform.Find("Secondary/TopToPayPanel").gameObject;
 		PanelDic[PanelType.CDKeyP] = transform.Find("Secondary/CDKeyPanel").gameObject;
+        PanelDic[PanelType.SoundP] = transform.Find("Secondary/SoundPanel").gameObject;
 
         string isPay = PlayerPrefs.GetString(Save.PaySaveTag);
         if (isPay == Save.PayValue_Already)//之前已经解锁了

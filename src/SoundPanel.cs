@@ -1,5 +1,5 @@
 using UnityEngine.UI;
-using CalterelAudio;
+using SagoAudio;
 using UnityEngine;
 using UnityEngine.Events;
 

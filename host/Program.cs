@@ -1,0 +1,36 @@
+// The start: registers the scenes, runs the start-up methods, loads the first scene and runs the
+// script commands read from a file named on the command line, or from standard input.
+using System;
+using System.IO;
+using UnityEngine;
+
+namespace Host
+{
+    public static class Program
+    {
+        public static int Main(string[] args)
+        {
+            string scene = null, file = null;
+            for (int i = 0; i < args.Length; i++)
+            {
+                if (args[i] == "--scene" && i + 1 < args.Length) scene = args[++i];
+                else file = args[i];
+            }
+            Start(scene);
+            TextReader input = file != null ? new StreamReader(file) : Console.In;
+            string line;
+            while ((line = input.ReadLine()) != null) Script.Run(line);
+            return 0;
+        }
+
+        /// <summary>Boots the engine as the player would, into the named scene (or build index 0).</summary>
+        public static void Start(string scene = null)
+        {
+            Engine.Reset();
+            Scenes.Register();
+            Engine.RunStartupMethods(typeof(LogoCtrl).Assembly);
+            int index = scene == null ? Scenes.Logo : int.TryParse(scene, out int n) ? n : Engine.SceneIndex(scene);
+            Engine.LoadSceneNow(index);
+        }
+    }
+}

@@ -1,0 +1,101 @@
+// The scenes, built in code from the game's real classes with their serialized fields set, as the
+// scene files would hold them: build index 0 the logo, 1 the town with the parents' area.
+using UnityEngine;
+using UnityEngine.UI;
+using static Host.Make;
+
+namespace Host
+{
+    public static class Scenes
+    {
+        public const int Logo = 0, Town = 1;
+
+        public static void Register()
+        {
+            Engine.RegisterScene(Logo, "Logo", BuildLogo);
+            Engine.RegisterScene(Town, "Town", BuildTown);
+        }
+
+        static void BuildLogo()
+        {
+            Camera("Main Camera", new Vector3(0, 0, -10), 5f);
+            var logo = Obj("Logo", null, typeof(Canvas), typeof(LogoCtrl));
+            Obj("LogoImg", logo.transform, typeof(Image));
+        }
+
+        static void BuildTown()
+        {
+            Camera("Main Camera", new Vector3(0, 0, -10), 5f);
+            Obj("AudioManager", null, typeof(SagoAudio.AudioManager));
+            BuildParentsArea();
+            BuildChannelSwitches();
+            Inactive(Obj("PushPanel", null, typeof(Image), typeof(DealPanel)));
+        }
+
+        /// <summary>The publisher's parents' area: main button, part panels and secondary panels.</summary>
+        static void BuildParentsArea()
+        {
+            if (PatriarchCtrUIManager.Instance) return; // kept from an earlier load by DontDestroyOnLoad
+            var root = Obj("Patriarch", null, typeof(Canvas), typeof(PatriarchCtrUIManager)).transform;
+            var manager = root.GetComponent<PatriarchCtrUIManager>();
+            manager.mainBtnSpOFF = new Sprite("MainBtnOff");
+            manager.mainBtnSpON = new Sprite("MainBtnOn");
+
+            var mainBtn = Button("MainMenuBtn", root, "家长");
+            mainBtn.gameObject.AddComponent<MainMenuBtn>();
+            mainBtn.GetComponent<Image>().sprite = manager.mainBtnSpOFF;
+
+            var partTemp = Obj("PartTemp", root).transform;
+            PartPanel("PartPanel1", partTemp);
+            PartPanel("PartPanel2", partTemp);
+
+            var secondary = Obj("Secondary", root).transform;
+            var buy = Panel("BuyPanel", secondary, PanelType.BuyP, typeof(BuyPanel));
+            var buyBtn = Button("BuyBtn", buy, "购买");
+            Inactive(Obj("Image", buyBtn.transform, typeof(Image)));
+            Label("Text", Panel("CallPanel", secondary, PanelType.CallP, typeof(CallPanel)), "客服电话");
+            Label("Text", Panel("EvaluatePanel", secondary, PanelType.EvaluateP, typeof(EvaluatePanel)), "给我们评价");
+            var top = Panel("TopToPayPanel", secondary, PanelType.TopToPayP, typeof(TopToPayPanel));
+            Button("YesBtn", top, "是");
+            Button("NoBtn", top, "否");
+            var cdKey = Panel("CDKeyPanel", secondary, PanelType.CDKeyP, null);
+            Obj("CDKeyInput", cdKey, typeof(Image), typeof(InputField));
+            Button("YesBtn", cdKey, "兑换");
+            Label("TipTex", cdKey, "");
+            var sound = Panel("SoundPanel", secondary, PanelType.SoundP, typeof(SoundPanel));
+            Obj("Toggle", sound, typeof(Image), typeof(Toggle));
+
+            var yyht = Obj("YYHT", root, typeof(YYHT)).GetComponent<YYHT>();
+            yyht.page = Obj("Page", yyht.transform, typeof(Image));
+            Label("Text", yyht.page.transform, "健康游戏忠告");
+        }
+
+        /// <summary>A part panel: a background that closes it when tapped, and its six buttons.</summary>
+        static void PartPanel(string name, Transform parent)
+        {
+            var panel = Inactive(Obj(name, parent, typeof(Image), typeof(Button), typeof(PartPanel))).transform;
+            var bg = Obj("BackgroundImg", panel, typeof(Image)).transform;
+            foreach (var (button, label) in new[] { ("BuyBtn", "解锁"), ("CallBtn", "联系"), ("SoundBtn", "声音"), ("EvaluateBtn", "评价"), ("CDKeyBtn", "兑换码"), ("CloseBtn", "关闭") })
+                Button(button, bg, label);
+        }
+
+        /// <summary>A secondary panel: tapping its background closes it; returns its BackgroundImg.</summary>
+        static Transform Panel(string name, Transform parent, PanelType type, System.Type script)
+        {
+            var panel = Inactive(Obj(name, parent, typeof(Image), typeof(Button)));
+            if (script != null) ((SecondaryPanelBase)panel.AddComponent(script)).panelType = type;
+            var bg = Obj("BackgroundImg", panel.transform, typeof(Image)).transform;
+            Button("CloseBtn", bg, "关闭");
+            return bg;
+        }
+
+        /// <summary>Store-channel switches: the push area shows only on the huawei build, and a
+        /// mirror inside it shows its badge while it is shown.</summary>
+        static void BuildChannelSwitches()
+        {
+            var badge = Inactive(Obj("PushBadge", null, typeof(Image)));
+            var push = Obj("Push", null, typeof(PushMgr)).transform;
+            Obj("Mirror", push, typeof(Alike)).GetComponent<Alike>().m_obj = badge;
+        }
+    }
+}

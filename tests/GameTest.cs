@@ -1,0 +1,52 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Host;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Tests
+{
+    /// <summary>Boots the start into a scene with its own PlayerPrefs file, and records the log.</summary>
+    public abstract class GameTest : IDisposable
+    {
+        protected readonly List<string> Log = new List<string>();
+        protected readonly List<string> Errors = new List<string>();
+        readonly string m_Prefs = Path.Combine(Path.GetTempPath(), $"prefs-{Guid.NewGuid():N}.json");
+
+        protected GameTest()
+        {
+            PlayerPrefs.FilePath = m_Prefs;
+            AndroidJavaObject.PackageName = "com.kids.town";
+            Application.logMessageReceived += OnLog;
+        }
+
+        void OnLog(string message, string stack, LogType type)
+        {
+            Log.Add(message);
+            if (type == LogType.Error || type == LogType.Exception) Errors.Add(message + "\n" + stack);
+        }
+
+        protected void Start(string scene = "Town") => Program.Start(scene);
+
+        protected static void Run(string commands)
+        {
+            foreach (var line in commands.Split('\n')) Script.Run(line);
+        }
+
+        protected static GameObject Find(string path) => Script.Find(path);
+
+        protected static T Get<T>(string path) => Find(path).GetComponent<T>();
+
+        protected static bool Shown(string path) => Find(path) is GameObject go && go.activeInHierarchy;
+
+        public void Dispose()
+        {
+            Application.logMessageReceived -= OnLog;
+            File.Delete(m_Prefs);
+            Assert.Empty(Errors);
+        }
+    }
+}
