@@ -11,9 +11,11 @@ namespace Host
         public static int Main(string[] args)
         {
             string scene = null, file = null;
+            Script.RealTime = true;
             for (int i = 0; i < args.Length; i++)
             {
                 if (args[i] == "--scene" && i + 1 < args.Length) scene = args[++i];
+                else if (args[i] == "--fast") Script.RealTime = false;
                 else file = args[i];
             }
             Start(scene);

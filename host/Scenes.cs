@@ -58,7 +58,7 @@ namespace Host
             var top = Panel("TopToPayPanel", secondary, PanelType.TopToPayP, typeof(TopToPayPanel));
             Button("YesBtn", top, "是");
             Button("NoBtn", top, "否");
-            var cdKey = Panel("CDKeyPanel", secondary, PanelType.CDKeyP, null);
+            var cdKey = Panel("CDKeyPanel", secondary, PanelType.CDKeyP, typeof(CDKeyPanel));
             Obj("CDKeyInput", cdKey, typeof(Image), typeof(InputField));
             Button("YesBtn", cdKey, "兑换");
             Label("TipTex", cdKey, "");

@@ -15,6 +15,28 @@ namespace Host
         public const string Help =
             "wait S | click PATH | type PATH TEXT | tap X Y | drag X1 Y1 X2 Y2 S | press X Y S | mouse PATH | key K S | dump [PATH]";
 
+        /// <summary>Frames last their 1/60 s of real time, as in the game (the start's default; tests run them at once).</summary>
+        public static bool RealTime;
+        static readonly System.Diagnostics.Stopwatch s_Clock = System.Diagnostics.Stopwatch.StartNew();
+        static double s_Due;
+
+        static void Frame()
+        {
+            if (RealTime)
+            {
+                s_Due = Math.Max(s_Due + Engine.FrameTime, s_Clock.Elapsed.TotalSeconds - 0.1);
+                double ahead = s_Due - s_Clock.Elapsed.TotalSeconds;
+                if (ahead > 0) System.Threading.Thread.Sleep(TimeSpan.FromSeconds(ahead));
+            }
+            Engine.Frame();
+        }
+
+        static void Frames(float seconds)
+        {
+            int frames = Math.Max(1, (int)Math.Round(seconds / Engine.FrameTime));
+            for (int i = 0; i < frames; i++) Frame();
+        }
+
         public static void Run(string line)
         {
             line = line.Trim();
@@ -24,7 +46,7 @@ namespace Host
             string rest = line.Substring(words[0].Length).Trim();
             switch (words[0])
             {
-                case "wait": Engine.Run(F(words[1])); break;
+                case "wait": Frames(F(words[1])); break;
                 case "click": Click(rest); break;
                 case "type": Type(words[1], line.Substring(line.IndexOf(words[1], StringComparison.Ordinal) + words[1].Length).TrimStart(' ')); break;
                 case "tap": Touch(W(words[1], words[2]), W(words[1], words[2]), 0f); break;
@@ -66,7 +88,7 @@ namespace Host
             var go = Need(path);
             if (go == null) return;
             if (!EventSystem.Click(go)) Console.Out.WriteLine($"{path} ignores the click");
-            Engine.Frame();
+            Frame();
         }
 
         static void Type(string path, string text)
@@ -74,7 +96,7 @@ namespace Host
             var go = Need(path);
             if (go == null) return;
             if (!EventSystem.Type(go, text)) Console.Out.WriteLine($"{path} takes no typing");
-            Engine.Frame();
+            Frame();
         }
 
         static Vector3 Screen(Vector3 world) => Camera.main != null ? Camera.main.WorldToScreenPoint(world) : world;
@@ -83,24 +105,24 @@ namespace Host
         static void Touch(Vector3 from, Vector3 to, float seconds)
         {
             Input.SimulateMouse(Screen(from), true);
-            Engine.Frame();
+            Frame();
             int frames = (int)Math.Round(seconds / Engine.FrameTime);
             for (int i = 1; i <= frames; i++)
             {
                 Input.SimulateMouse(Screen(Vector3.Lerp(from, to, (float)i / frames)), true);
-                Engine.Frame();
+                Frame();
             }
             Input.SimulateMouse(Screen(to), false);
-            Engine.Frame();
+            Frame();
         }
 
         static void Hold(Vector3 at, float seconds)
         {
             Input.SimulateMouse(Screen(at), true);
-            Engine.Frame();
-            Engine.Run(seconds);
+            Frame();
+            Frames(seconds);
             Input.SimulateMouse(Screen(at), false);
-            Engine.Frame();
+            Frame();
         }
 
         /// <summary>Mouse down and up on an object's collider, as a quick tap.</summary>
@@ -113,7 +135,7 @@ namespace Host
         static void Key(string key, float seconds)
         {
             Input.SimulateKey(key, true);
-            Engine.Run(seconds);
+            Frames(seconds);
             Input.SimulateKey(key, false);
         }
 

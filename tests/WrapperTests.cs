@@ -36,7 +36,7 @@ namespace Tests
             Assert.True(Shown(Part1));
             Assert.Same(manager.mainBtnSpON, mainButton.sprite);
             Assert.True(manager.IsLock());
-            foreach (var (button, panel) in new[] { ("CallBtn", "CallPanel"), ("EvaluateBtn", "EvaluatePanel"), ("SoundBtn", "SoundPanel"), ("BuyBtn", "BuyPanel") })
+            foreach (var (button, panel) in new[] { ("CallBtn", "CallPanel"), ("EvaluateBtn", "EvaluatePanel"), ("CDKeyBtn", "CDKeyPanel"), ("SoundBtn", "SoundPanel"), ("BuyBtn", "BuyPanel") })
             {
                 Run($"click {Part1}/BackgroundImg/{button}");
                 Assert.False(Shown(Part1));

@@ -153,6 +153,25 @@ namespace UnityEngine
             return sb.ToString();
         }
 
+        /// <summary>Fills a new T's serialized fields of plain types from a JSON object.</summary>
+        public static T FromJson<T>(string json)
+        {
+            var result = (T)Activator.CreateInstance(typeof(T), true);
+            using var doc = JsonDocument.Parse(json);
+            foreach (var f in typeof(T).GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+            {
+                if (f.IsNotSerialized || !(f.IsPublic || f.GetCustomAttribute<SerializeField>() != null)) continue;
+                if (!doc.RootElement.TryGetProperty(f.Name, out var v) || v.ValueKind == JsonValueKind.Null) continue;
+                Type t = f.FieldType;
+                object value = t == typeof(string) ? (v.ValueKind == JsonValueKind.String ? v.GetString() : v.GetRawText())
+                    : t == typeof(bool) ? v.GetBoolean()
+                    : t.IsEnum ? Enum.ToObject(t, v.GetInt64())
+                    : Convert.ChangeType(v.GetDouble(), t, System.Globalization.CultureInfo.InvariantCulture);
+                f.SetValue(result, value);
+            }
+            return result;
+        }
+
         static void Write(StringBuilder sb, object value)
         {
             switch (value)
