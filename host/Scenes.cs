@@ -1,5 +1,9 @@
 // The scenes, built in code from the game's real classes with their serialized fields set, as the
 // scene files would hold them: build index 0 the logo, 1 the town with the parents' area.
+using GalviBex.PromoPopup;
+using SagoCore.Scenes;
+using SagoNavigation;
+using TalsaVio.Depth;
 using UnityEngine;
 using UnityEngine.UI;
 using static Host.Make;
@@ -8,12 +12,18 @@ namespace Host
 {
     public static class Scenes
     {
-        public const int Logo = 0, Town = 1;
+        public const int Logo = 0, Town = 1, Promo = 2;
 
         public static void Register()
         {
             Engine.RegisterScene(Logo, "Logo", BuildLogo);
             Engine.RegisterScene(Town, "Town", BuildTown);
+            Engine.RegisterScene(Promo, "Promo", BuildPromo);
+            SceneNavigator.BuildIndexes["town"] = Town;
+            SceneNavigator.BuildIndexes["promo"] = Promo;
+            var platform = Engine.MakePrefab(new GameObject("AndroidSettings", typeof(WellaNia.ProductInfo)));
+            platform.GetComponent<WellaNia.ProductInfo>().AnalyticsName = "Town";
+            Resources.Register("PlatformSettings/Android", platform);
         }
 
         static void BuildLogo()
@@ -27,9 +37,9 @@ namespace Host
         {
             Camera("Main Camera", new Vector3(0, 0, -10), 5f);
             Obj("AudioManager", null, typeof(SagoAudio.AudioManager));
+            if (!SceneNavigator.Instance) Obj("SceneNavigator", null, typeof(SceneNavigator));
             BuildParentsArea();
             BuildChannelSwitches();
-            Inactive(Obj("PushPanel", null, typeof(Image), typeof(DealPanel)));
         }
 
         /// <summary>The publisher's parents' area: main button, part panels and secondary panels.</summary>
@@ -96,6 +106,51 @@ namespace Host
             var badge = Inactive(Obj("PushBadge", null, typeof(Image)));
             var push = Obj("Push", null, typeof(PushMgr)).transform;
             Obj("Mirror", push, typeof(Alike)).GetComponent<Alike>().m_obj = badge;
+
+            var icon = Obj("PushIcon", push, new Vector3(5.5f, 3.5f, 0), typeof(Animation), typeof(MeshFilter), typeof(MeshRenderer));
+            icon.GetComponent<MeshRenderer>().sharedMaterial = new Material("PushIcon");
+            Collider(icon, 1.5f);
+            var app = icon.AddComponent<AppUIManager>();
+            app.texture = new Texture[] { new Texture("PushIconA"), new Texture("PushIconB") };
+            app.pushUrl = new[] { "market://details?id=com.kids.games.a", "market://details?id=com.kids.games.b" };
+            app.Panel = Inactive(Obj("PushPanel", null, typeof(Image), typeof(DealPanel)));
+            Set(app, "m_NextScene", new SceneReference("promo"));
+        }
+
+        /// <summary>The promo pop-up: the promo view, then the parental age gate; it leaves to the town.</summary>
+        static void BuildPromo()
+        {
+            Camera("Main Camera", new Vector3(0, 0, -10), 5f);
+            // A screen-space canvas: positions and sizes are in screen pixels.
+            var canvas = Obj("Promo", null, new Vector3(Screen.width / 2f, Screen.height / 2f), typeof(RectTransform), typeof(Canvas));
+            Size(canvas, Screen.width, Screen.height);
+            var layers = Obj("Layers", canvas.transform, typeof(RectTransform), typeof(Layer)).transform;
+            Set(canvas.AddComponent<LayerRootHelper>(), "m_RootLayers", new[] { layers.GetComponent<Layer>() });
+
+            var promo = Inactive(Obj("PromoView", layers, typeof(RectTransform), typeof(CanvasGroup), typeof(Layer), typeof(PromoView)));
+            var panel = Obj("Panel", promo.transform, typeof(RectTransform), typeof(Image), typeof(PointInView));
+            Size(panel, 600, 400);
+            var view = promo.GetComponent<PromoView>();
+            Set(view, "m_PointInPanelView", panel.GetComponent<PointInView>());
+            Set(view, "m_DescriptionText", Label("Description", panel.transform, "来看看我们的新游戏吧"));
+            Set(view, "m_CancelButton", Button("CancelButton", panel.transform, "不了"));
+            Set(view, "m_ContinueButton", Button("ContinueButton", panel.transform, "好的"));
+
+            var gate = Inactive(Obj("AgeGate", layers, typeof(RectTransform), typeof(CanvasGroup), typeof(Layer), typeof(AgeVerificationParentalLockView)));
+            var lockView = gate.GetComponent<AgeVerificationParentalLockView>();
+            lockView.MinAge = 18;
+            lockView.MaxAge = 120;
+            Set(lockView, "m_TitleText", Label("Title", gate.transform, "家长验证"));
+            Set(lockView, "m_InstructionText", Label("Instruction", gate.transform, "请输入您的出生年份"));
+            for (int i = 0; i < 4; i++) Set(lockView, "m_YearText" + i, Label("Year" + i, gate.transform, "-"));
+            for (int i = 0; i < 10; i++) Set(lockView, "m_KeypadButton" + i, Button("Key" + i, gate.transform, i.ToString()));
+            Set(lockView, "m_BackspaceButton", Button("Backspace", gate.transform, "←"));
+            Set(lockView, "m_CancelButton", Button("Cancel", gate.transform, "取消"));
+
+            var controller = canvas.AddComponent<PromoSceneController>();
+            Set(controller, "m_PromoView", view);
+            Set(controller, "m_ParentalLockView", lockView);
+            Set(controller, "m_NextScene", new SceneReference("town"));
         }
     }
 }

@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.Serialization;
 
-using CalterelAudio;
+using SagoAudio;
 using CalterelMesh;
 
 namespace BelraVio

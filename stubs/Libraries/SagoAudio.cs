@@ -28,4 +28,6 @@ namespace SagoAudio
 
         [Range(0f, 1f)] public float Volume = 1f;
     }
+
+    public class AudioAnimation : ScriptableObject { }
 }

@@ -43,6 +43,7 @@ namespace UnityEngine
             frameCount = 0; ActiveSceneIndex = -1;
             Time.time = 0f;
             Input.Reset();
+            Resources.Clear();
             AudioListener.pause = false;
         }
 
@@ -113,6 +114,7 @@ namespace UnityEngine
             frameCount++;
             Time.time += FrameTime;
             SendMouseEvents();
+            EventSystems.EventSystem.UpdatePointer();
             foreach (var mb in s_Behaviours.ToArray())
                 if (!mb.m_Started && mb.m_EnabledCalled && !mb.m_Destroyed)
                 {
@@ -176,6 +178,9 @@ namespace UnityEngine
 
         public static IEnumerable<GameObject> Roots() =>
             s_Objects.Where(go => !go.m_Destroyed && !go.m_IsAsset && go.transform.m_Parent == null).ToArray();
+
+        /// <summary>The roots of the loaded scene: those that DontDestroyOnLoad does not keep.</summary>
+        public static IEnumerable<GameObject> SceneRoots() => Roots().Where(go => !go.m_DontDestroyOnLoad).ToArray();
 
         internal static GameObject FindActive(string name)
         {
@@ -502,6 +507,6 @@ namespace UnityEngine
 
     public class AsyncOperation : YieldInstruction
     {
-        public bool isDone { get; protected internal set; }
+        public virtual bool isDone => true;
     }
 }

@@ -90,4 +90,195 @@ namespace UnityEngine
     {
         public Texture(string name = "Texture") { this.name = name; }
     }
+
+    public class Texture2D : Texture
+    {
+        public Texture2D(int width, int height) : base("Texture2D") { }
+    }
+
+    public static class Shader
+    {
+        static readonly Dictionary<string, int> s_Ids = new Dictionary<string, int>();
+
+        public static int PropertyToID(string name)
+        {
+            if (!s_Ids.TryGetValue(name, out int id)) s_Ids[name] = id = s_Ids.Count + 1;
+            return id;
+        }
+    }
+
+    /// <summary>Keeps the properties set on it; "_Color", "_MainTex" and the named ones exist.</summary>
+    public class Material : Object
+    {
+        readonly Dictionary<int, object> m_Properties = new Dictionary<int, object>();
+
+        public Material(string name = "Material") { this.name = name; }
+        public Material(Material source) : this(source.name) { foreach (var kv in source.m_Properties) m_Properties[kv.Key] = kv.Value; }
+
+        public Texture mainTexture { get => GetValue("_MainTex") as Texture; set => m_Properties[Shader.PropertyToID("_MainTex")] = value; }
+        public Color color { get => GetValue("_Color") is Color c ? c : Color.white; set => SetColor("_Color", value); }
+
+        object GetValue(string name) => m_Properties.TryGetValue(Shader.PropertyToID(name), out var v) ? v : null;
+
+        public bool HasProperty(int nameID) => m_Properties.ContainsKey(nameID);
+        public bool HasProperty(string name) => HasProperty(Shader.PropertyToID(name));
+        public void SetFloat(string name, float value) => m_Properties[Shader.PropertyToID(name)] = value;
+        public void SetFloat(int nameID, float value) => m_Properties[nameID] = value;
+        public void SetInt(int nameID, int value) => m_Properties[nameID] = value;
+        public void SetInt(string name, int value) => m_Properties[Shader.PropertyToID(name)] = value;
+        public void SetColor(string name, Color value) => m_Properties[Shader.PropertyToID(name)] = value;
+        public float GetFloat(string name) => GetValue(name) is float f ? f : 0f;
+        public int GetInt(int nameID) => m_Properties.TryGetValue(nameID, out var v) && v is int i ? i : 0;
+    }
+
+    public sealed class MaterialPropertyBlock
+    {
+        internal readonly Dictionary<int, object> m_Values = new Dictionary<int, object>();
+
+        public void SetColor(int nameID, Color value) => m_Values[nameID] = value;
+        public void SetColor(string name, Color value) => SetColor(Shader.PropertyToID(name), value);
+        public void SetFloat(int nameID, float value) => m_Values[nameID] = value;
+        public void SetFloat(string name, float value) => SetFloat(Shader.PropertyToID(name), value);
+        public Color GetColor(string name) => m_Values.TryGetValue(Shader.PropertyToID(name), out var v) && v is Color c ? c : Color.white;
+        public float GetFloat(string name) => m_Values.TryGetValue(Shader.PropertyToID(name), out var v) && v is float f ? f : 0f;
+        public void Clear() => m_Values.Clear();
+    }
+
+    public struct Bounds
+    {
+        public Vector3 center, extents;
+        public Bounds(Vector3 center, Vector3 size) { this.center = center; extents = size * 0.5f; }
+        public Vector3 size => extents * 2f;
+        public Vector3 min => center - extents;
+        public Vector3 max => center + extents;
+    }
+
+    public class Mesh : Object
+    {
+        public Mesh() { name = "Mesh"; }
+
+        public Vector3[] vertices { get; set; } = new Vector3[0];
+        public int[] triangles { get; set; } = new int[0];
+        public Color[] colors { get; set; } = new Color[0];
+        public void SetColors(List<Color> inColors) => colors = inColors.ToArray();
+
+        public Bounds bounds
+        {
+            get
+            {
+                if (vertices.Length == 0) return new Bounds(Vector3.zero, Vector3.zero);
+                Vector3 min = vertices[0], max = vertices[0];
+                foreach (var v in vertices)
+                {
+                    min = new Vector3(Math.Min(min.x, v.x), Math.Min(min.y, v.y), Math.Min(min.z, v.z));
+                    max = new Vector3(Math.Max(max.x, v.x), Math.Max(max.y, v.y), Math.Max(max.z, v.z));
+                }
+                return new Bounds((min + max) * 0.5f, max - min);
+            }
+        }
+    }
+
+    public class MeshFilter : Component
+    {
+        Mesh m_Mesh;
+        public Mesh sharedMesh { get => m_Mesh; set => m_Mesh = value; }
+        public Mesh mesh { get => m_Mesh; set => m_Mesh = value; }
+    }
+
+    /// <summary>Draws nothing: keeps its material, property block and enabled state. It is visible
+    /// while its bounds overlap the main camera's view.</summary>
+    public class Renderer : Component
+    {
+        [SerializeField] bool m_Enabled = true;
+        Material m_SharedMaterial;
+        [NonSerialized] bool m_OwnMaterial;
+        [NonSerialized] readonly MaterialPropertyBlock m_Block = new MaterialPropertyBlock();
+        public int sortingOrder;
+
+        public bool enabled { get => m_Enabled; set => m_Enabled = value; }
+
+        public Material sharedMaterial { get => m_SharedMaterial; set { m_SharedMaterial = value; m_OwnMaterial = false; } }
+
+        public Material material
+        {
+            get
+            {
+                if (!m_OwnMaterial && m_SharedMaterial != null) { m_SharedMaterial = new Material(m_SharedMaterial); m_OwnMaterial = true; }
+                return m_SharedMaterial;
+            }
+            set => sharedMaterial = value;
+        }
+
+        public void GetPropertyBlock(MaterialPropertyBlock properties)
+        {
+            properties.m_Values.Clear();
+            foreach (var kv in m_Block.m_Values) properties.m_Values[kv.Key] = kv.Value;
+        }
+
+        public void SetPropertyBlock(MaterialPropertyBlock properties)
+        {
+            m_Block.m_Values.Clear();
+            if (properties != null) foreach (var kv in properties.m_Values) m_Block.m_Values[kv.Key] = kv.Value;
+        }
+
+        public bool isVisible
+        {
+            get
+            {
+                Camera cam = Camera.main;
+                if (!m_Enabled || cam == null || !gameObject.activeInHierarchy) return false;
+                var filter = GetComponent<MeshFilter>();
+                Bounds b = filter != null && filter.sharedMesh != null ? filter.sharedMesh.bounds : new Bounds(Vector3.zero, Vector3.zero);
+                Vector3 c = transform.TransformPoint(b.center), s = transform.lossyScale;
+                float ex = Math.Abs(b.extents.x * s.x), ey = Math.Abs(b.extents.y * s.y);
+                Vector3 lo = cam.ViewportToWorldPoint(Vector3.zero), hi = cam.ViewportToWorldPoint(Vector3.one);
+                return c.x + ex >= lo.x && c.x - ex <= hi.x && c.y + ey >= lo.y && c.y - ey <= hi.y;
+            }
+        }
+    }
+
+    public class MeshRenderer : Renderer { }
+
+    public class TrailRenderer : Renderer
+    {
+        public float time = 1f;
+        public void Clear() { }
+    }
+
+    /// <summary>Legacy animation: keeps the clip it was told to play; moves nothing.</summary>
+    public class Animation : Behaviour
+    {
+        public string playing;
+        public bool isPlaying => playing != null;
+        public bool Play(string animation) { playing = animation; return true; }
+        public void Stop() { playing = null; }
+    }
+
+    /// <summary>Assets that the scripts load by path; the host registers them.</summary>
+    public static class Resources
+    {
+        static readonly Dictionary<string, Object> s_Assets = new Dictionary<string, Object>();
+
+        public static void Register(string path, Object asset) => s_Assets[path] = asset;
+        internal static void Clear() => s_Assets.Clear();
+
+        public static Object Load(string path, Type systemTypeInstance) =>
+            s_Assets.TryGetValue(path, out var a) && systemTypeInstance.IsInstanceOfType(a) ? a : null;
+
+        public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
+
+        /// <summary>Done on the next frame, as an asynchronous load would be.</summary>
+        public static ResourceRequest LoadAsync(string path) => new ResourceRequest(Load(path, typeof(Object)));
+    }
+
+    public class ResourceRequest : AsyncOperation
+    {
+        readonly Object m_Asset;
+        readonly int m_Frame = Engine.frameCount;
+
+        internal ResourceRequest(Object asset) { m_Asset = asset; }
+
+        public override bool isDone => Engine.frameCount > m_Frame;
+        public Object asset => isDone ? m_Asset : null;
+    }
 }

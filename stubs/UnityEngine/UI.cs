@@ -83,6 +83,43 @@ namespace UnityEngine.EventSystems
             return true;
         }
 
+        static readonly List<Component> s_Hovered = new List<Component>();
+
+        /// <summary>Touch-style pointer: while the pointer is down, the enter and exit handlers
+        /// whose rectangles (in screen pixels) hold it are told it entered; on release, all exit.</summary>
+        internal static void UpdatePointer()
+        {
+            var now = new List<Component>();
+            if (Input.GetMouseButton(0))
+            {
+                Vector3 p = Input.mousePosition;
+                foreach (var root in Engine.Roots())
+                    foreach (var c in root.GetComponentsInChildren<Component>())
+                        if ((c is IPointerEnterHandler || c is IPointerExitHandler) && c is Behaviour b && b.isActiveAndEnabled &&
+                            c.transform is RectTransform rt && Contains(rt, p))
+                            now.Add(c);
+            }
+            foreach (var c in s_Hovered.ToArray())
+                if (!now.Contains(c) && !c.m_Destroyed && c is IPointerExitHandler exit) Send(() => exit.OnPointerExit(new PointerEventData()));
+            foreach (var c in now)
+                if (!s_Hovered.Contains(c) && c is IPointerEnterHandler enter) Send(() => enter.OnPointerEnter(new PointerEventData()));
+            s_Hovered.Clear();
+            s_Hovered.AddRange(now);
+        }
+
+        static bool Contains(RectTransform rt, Vector3 p)
+        {
+            Vector3 c = rt.position, s = rt.lossyScale;
+            float hw = Math.Abs(rt.sizeDelta.x * s.x) / 2f, hh = Math.Abs(rt.sizeDelta.y * s.y) / 2f;
+            return p.x >= c.x - hw && p.x <= c.x + hw && p.y >= c.y - hh && p.y <= c.y + hh;
+        }
+
+        static void Send(Action send)
+        {
+            try { send(); }
+            catch (Exception e) { Debug.LogException(e); }
+        }
+
         static T Handler<T>(GameObject target) where T : class
         {
             if (target == null || !target.activeInHierarchy) return null;

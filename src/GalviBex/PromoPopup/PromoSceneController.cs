@@ -1,6 +1,7 @@
 using TalsaVio;
 using TalsaVio.Analytics;
-using SolsaRel.Scenes;
+using SagoCore.Scenes;
+using SagoNavigation;
 using TallaTo;
 using WellaNia;
 using RenvoLia;
@@ -110,6 +111,8 @@ namespace GalviBex.PromoPopup {
             m_ParentalLockView.CancelAction = OnParentalLockCancel;
             m_ParentalLockView.FailAction = OnParentalLockFail;
             m_ParentalLockView.PassAction = OnParentalLockPass;
+            m_PromoView.CancelAction = OnPromoCancel;
+            m_PromoView.ContinueAction = OnPromoContinue;
 
             // UI
             m_ParentalLockView.Repaint();

@@ -1,4 +1,4 @@
-using BrivaLix;
+using CalterelEasing;
 using System.Collections;
 using UnityEngine;
 

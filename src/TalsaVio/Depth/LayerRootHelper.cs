@@ -1,6 +1,6 @@
 using UnityEngine;
 
-using CalterelNavigation;
+using SagoNavigation;
 
 namespace TalsaVio.Depth
 {
