@@ -1,7 +1,7 @@
 namespace Town {
     using System.Collections;
     using System.Collections.Generic;
-    using CalterelAudio;
+    using SagoAudio;
     using CalterelEasing;
     using Town.Utils;
     using UnityEngine;

@@ -2,7 +2,7 @@ namespace Town {
     using System.Collections;
     using System.Linq;
     using CalterelMesh;
-    using CalterelUtils;
+    using SagoUtils;
     using UnityEngine;
 
     public class Barn : MonoBehaviour {

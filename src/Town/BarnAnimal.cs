@@ -1,6 +1,6 @@
 namespace Town {
     using System.Collections;
-    using CalterelAudio;
+    using SagoAudio;
     using CalterelEasing;
     using Town.Utils;
     using UnityEngine;

@@ -1,12 +1,26 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using SagoEasing;
+using CalterelEasing;
 
 namespace Town
 {
 	public class CameraPanController : MonoBehaviour
 	{	
+		/// <summary>
+		/// The phases of a pan, in the order they run; SpawnHalfwayOffscreen and AlmostDone take no
+		/// time and only mark how far the pan has come.
+		/// </summary>
+		public enum CameraPanPhase
+		{
+			Anticipation,
+			Pan,
+			SpawnHalfwayOffscreen,
+			Recovery,
+			AlmostDone,
+			Settle,
+		}
+
 		#region Serializable attributes
 		
 		[SerializeField, Header("Camera")]

@@ -2,7 +2,7 @@ using TalsaVio;
 using SagoAudio;
 using SagoAudio.Formats.Json;
 using SagoCore;
-using SagoMesh;
+using CalterelMesh;
 using SagoTouch;
 using SagoUtils;
 using SagoUtils.Api;

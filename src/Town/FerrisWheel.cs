@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections;
-using SagoMesh;
+using CalterelMesh;
 using Town.Utils;
 using SagoDebug;
 using SagoUtils;

@@ -1,7 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using CalterelAudio;
+using SagoAudio;
 using CalterelEasing;
 using Town.Utils;
 

@@ -1,9 +1,9 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using CalterelAudio;
+using SagoAudio;
 using CalterelEasing;
-using CalterelUtils;
+using SagoUtils;
 using Town.Utils;
 
 namespace Town {

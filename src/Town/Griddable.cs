@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using SagoAudio;
-using SagoEasing;
+using CalterelEasing;
 using BelraVio;
 using Random = UnityEngine.Random;
 

@@ -1,7 +1,7 @@
 using System.Collections;
 using UnityEngine;
 using CalterelEasing;
-using CalterelUtils;
+using SagoUtils;
 using Town.Utils;
 
 namespace Town {

@@ -1,7 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
-using CalterelAudio;
-using CalterelUtils;
+using SagoAudio;
+using SagoUtils;
 using Town.Utils;
 using UnityEngine;
 

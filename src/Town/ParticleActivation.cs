@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
-using CalterelAudio;
+using SagoAudio;
 
 namespace Town
 {

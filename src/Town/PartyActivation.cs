@@ -1,4 +1,4 @@
-using CalterelUtils;
+using SagoUtils;
 using UnityEngine;
 
 namespace Town

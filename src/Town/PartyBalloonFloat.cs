@@ -1,10 +1,10 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using CalterelAudio;
+using SagoAudio;
 using CalterelMesh;
-using CalterelTouch;
-using CalterelUtils;
+using SagoTouch;
+using SagoUtils;
 using Town.Utils;
 using UnityEngine;
 using Random = UnityEngine.Random;

@@ -1,6 +1,6 @@
 using System;
 using System.Collections;
-using CalterelUtils;
+using SagoUtils;
 using Town.Utils;
 using UnityEngine;
 using Random = UnityEngine.Random;

@@ -1,5 +1,5 @@
 using System.Collections;
-using CalterelUtils;
+using SagoUtils;
 using Town.Utils;
 using UnityEngine;
 

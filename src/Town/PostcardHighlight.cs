@@ -1,5 +1,5 @@
 using UnityEngine;
-using SagoEasing;
+using CalterelEasing;
 
 namespace Town
 {

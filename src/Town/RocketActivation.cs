@@ -1,7 +1,7 @@
 namespace Town {
-    using CalterelCore;
-    using CalterelCore.Tilemaps;
-    using CalterelUtils;
+    using SagoCore;
+    using SagoCore.Tilemaps;
+    using SagoUtils;
     using UnityEngine;
 
     public class RocketActivation : MonoBehaviour, ITileActivation {

@@ -1,8 +1,8 @@
 namespace Town {
     using System.Collections.Generic;
-    using CalterelCore.Tilemaps;
+    using SagoCore.Tilemaps;
     using CalterelMesh;
-    using CalterelUtils;
+    using SagoUtils;
     using UnityEngine;
 
     public class SandboxActivation : MonoBehaviour, ITileActivation {

@@ -1,5 +1,5 @@
 namespace Town {
-    using CalterelCore.Tilemaps;
+    using SagoCore.Tilemaps;
     using UnityEngine;
 
     public class SchoolActivation : MonoBehaviour, ITileActivation {

@@ -1,6 +1,6 @@
 using System.Collections;
 using UnityEngine;
-using SagoMesh;
+using CalterelMesh;
 using SagoUtils;
 
 namespace Town

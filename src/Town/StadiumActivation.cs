@@ -1,6 +1,6 @@
 namespace Town {
-    using CalterelCore;
-    using CalterelCore.Tilemaps;
+    using SagoCore;
+    using SagoCore.Tilemaps;
     using UnityEngine;
 
     public class StadiumActivation : MonoBehaviour, ITileActivation {

@@ -1,7 +1,7 @@
 namespace Town {
     using System.Collections;
-    using CalterelCore;
-    using CalterelCore.Tilemaps;
+    using SagoCore;
+    using SagoCore.Tilemaps;
     using UnityEngine;
 
     public class TileActivator : MonoBehaviour {

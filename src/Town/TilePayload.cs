@@ -1,7 +1,7 @@
 namespace Town {
     using System.Collections.Generic;
-    using CalterelCore;
-    using CalterelCore.Resources;
+    using SagoCore;
+    using SagoCore.Resources;
     using UnityEngine;
 
     public class TilePayload : MonoBehaviour {

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using CalterelCore.Resources;
+using SagoCore.Resources;
 using UnityEngine;
 
 namespace Town

@@ -1,5 +1,5 @@
 using System.Collections;
-using CalterelAudio;
+using SagoAudio;
 using Town.Utils;
 using UnityEngine;
 

@@ -1,6 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
-using CalterelAudio;
+using SagoAudio;
 using CalterelMesh;
 using Town.Utils;
 using UnityEngine;

@@ -1,6 +1,6 @@
 namespace Town {
     using System.Linq;
-    using CalterelCore.Tilemaps;
+    using SagoCore.Tilemaps;
     using UnityEngine;
 
     public class VeggieActivation : MonoBehaviour, ITileActivation {

@@ -2,6 +2,8 @@
 // Instantiate copies; RuntimeInitializeOnLoadMethod marks what Engine runs once at start.
 using System;
 
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Libraries")]
+
 namespace UnityEngine
 {
     [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }

@@ -245,6 +245,43 @@ namespace UnityEngine
         public void Clear() { }
     }
 
+    /// <summary>Draws nothing: keeps whether it plays, what it emitted and its main module.</summary>
+    public class ParticleSystem : Component
+    {
+        public struct MinMaxCurve
+        {
+            public float constant;
+            public MinMaxCurve(float constant) { this.constant = constant; }
+        }
+
+        /// <summary>A handle on the system: what is set through it is set on the system.</summary>
+        public struct MainModule
+        {
+            readonly ParticleSystem m_System;
+            internal MainModule(ParticleSystem system) { m_System = system; }
+
+            public float duration { get => m_System.m_Duration; set => m_System.m_Duration = value; }
+            public MinMaxCurve startLifetime { get => new MinMaxCurve(m_System.m_StartLifetime); set => m_System.m_StartLifetime = value.constant; }
+            public float simulationSpeed { get => m_System.m_SimulationSpeed; set => m_System.m_SimulationSpeed = value; }
+        }
+
+        [SerializeField] float m_Duration = 1f;
+        [SerializeField] float m_StartLifetime = 1f;
+        [SerializeField] float m_SimulationSpeed = 1f;
+        [NonSerialized] float m_PlayedAt = -1f;
+
+        public MainModule main => new MainModule(this);
+        public bool loop;
+        public int emitted;
+
+        public bool isPlaying => m_PlayedAt >= 0f && (loop || Time.time - m_PlayedAt < (m_Duration + m_StartLifetime) / Mathf.Max(m_SimulationSpeed, 0.01f));
+
+        public void Play() => m_PlayedAt = Time.time;
+        public void Stop() => m_PlayedAt = -1f;
+        public void Clear() => emitted = 0;
+        public void Emit(int count) => emitted += count;
+    }
+
     /// <summary>Legacy animation: keeps the clip it was told to play; moves nothing.</summary>
     public class Animation : Behaviour
     {

@@ -1,0 +1,13 @@
+namespace Town
+{
+	/// <summary>
+	/// Where a character wears a prop.
+	/// </summary>
+	public enum PropPosition
+	{
+		LeftHand,
+		RightHand,
+		Head,
+		Vehicle,
+	}
+}

@@ -1,0 +1,10 @@
+namespace Town
+{
+	public enum SubmerserState
+	{
+		Inactive,
+		Appearing,
+		Dropping,
+		Floating,
+	}
+}
