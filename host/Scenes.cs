@@ -24,22 +24,24 @@ namespace Host
             var platform = Engine.MakePrefab(new GameObject("AndroidSettings", typeof(WellaNia.ProductInfo)));
             platform.GetComponent<WellaNia.ProductInfo>().AnalyticsName = "Town";
             Resources.Register("PlatformSettings/Android", platform);
+            Engine.Build(Prefabs.Build);
         }
 
         static void BuildLogo()
         {
-            Camera("Main Camera", new Vector3(0, 0, -10), 5f);
+            Camera("MainCamera", new Vector3(0, 0, -10), 5f);
             var logo = Obj("Logo", null, typeof(Canvas), typeof(LogoCtrl));
             Obj("LogoImg", logo.transform, typeof(Image));
         }
 
         static void BuildTown()
         {
-            Camera("Main Camera", new Vector3(0, 0, -10), 5f);
+            var camera = Camera("MainCamera", new Vector3(0, TownScene.MenuY, -10), 5f);
             Obj("AudioManager", null, typeof(SagoAudio.AudioManager));
             if (!SceneNavigator.Instance) Obj("SceneNavigator", null, typeof(SceneNavigator));
             BuildParentsArea();
             BuildChannelSwitches();
+            TownScene.Build(camera);
         }
 
         /// <summary>The publisher's parents' area: main button, part panels and secondary panels.</summary>
@@ -107,7 +109,7 @@ namespace Host
             var push = Obj("Push", null, typeof(PushMgr)).transform;
             Obj("Mirror", push, typeof(Alike)).GetComponent<Alike>().m_obj = badge;
 
-            var icon = Obj("PushIcon", push, new Vector3(5.5f, 3.5f, 0), typeof(Animation), typeof(MeshFilter), typeof(MeshRenderer));
+            var icon = Obj("PushIcon", push, new Vector3(5.5f, TownScene.MenuY + 3.5f, 0), typeof(Animation), typeof(MeshFilter), typeof(MeshRenderer));
             icon.GetComponent<MeshRenderer>().sharedMaterial = new Material("PushIcon");
             Collider(icon, 1.5f);
             var app = icon.AddComponent<AppUIManager>();
@@ -120,7 +122,7 @@ namespace Host
         /// <summary>The promo pop-up: the promo view, then the parental age gate; it leaves to the town.</summary>
         static void BuildPromo()
         {
-            Camera("Main Camera", new Vector3(0, 0, -10), 5f);
+            Camera("MainCamera", new Vector3(0, 0, -10), 5f);
             // A screen-space canvas: positions and sizes are in screen pixels.
             var canvas = Obj("Promo", null, new Vector3(Screen.width / 2f, Screen.height / 2f), typeof(RectTransform), typeof(Canvas));
             Size(canvas, Screen.width, Screen.height);

@@ -13,7 +13,7 @@ namespace Host
     public static class Script
     {
         public const string Help =
-            "wait S | click PATH | type PATH TEXT | tap X Y | drag X1 Y1 X2 Y2 S | press X Y S | mouse PATH | key K S | dump [PATH]";
+            "wait S | click PATH | type PATH TEXT | tap X Y | drag X1 Y1 X2 Y2 S | press X Y S | mouse PATH | key K S | dump [PATH [DEPTH]]";
 
         /// <summary>Frames last their 1/60 s of real time, as in the game (the start's default; tests run them at once).</summary>
         public static bool RealTime;
@@ -54,7 +54,7 @@ namespace Host
                 case "press": Hold(W(words[1], words[2]), F(words[3])); break;
                 case "mouse": Mouse(rest); break;
                 case "key": Key(words[1], F(words[2])); break;
-                case "dump": Dump(rest); break;
+                case "dump": Dump(words.Length > 1 ? words[1] : "", words.Length > 2 ? int.Parse(words[2]) : int.MaxValue); break;
                 default: Console.Out.WriteLine($"unknown command '{words[0]}': {Help}"); break;
             }
         }
@@ -139,23 +139,28 @@ namespace Host
             Input.SimulateKey(key, false);
         }
 
-        public static void Dump(string path)
+        /// <summary>Prints the active objects under the path (or every root), down to the depth given.</summary>
+        public static void Dump(string path, int maxDepth = int.MaxValue)
         {
             if (path.Length > 0)
             {
                 var go = Need(path);
-                if (go != null) Dump(go, 0);
+                if (go != null) Dump(go, 0, maxDepth);
                 return;
             }
-            foreach (var root in Engine.Roots()) Dump(root, 0);
+            foreach (var root in Engine.Roots()) Dump(root, 0, maxDepth);
         }
 
-        static void Dump(GameObject go, int depth)
+        static void Dump(GameObject go, int depth, int maxDepth)
         {
-            if (!go.activeInHierarchy) return;
+            if (!go.activeInHierarchy || depth > maxDepth) return;
             var p = go.transform.position;
-            Console.Out.WriteLine($"{new string(' ', depth * 2)}{go.name} ({p.x:0.##}, {p.y:0.##}){Describe(go)}");
-            foreach (Transform child in go.transform) Dump(child.gameObject, depth + 1);
+            var t = go.transform;
+            string pose = (t.localScale - Vector3.one).sqrMagnitude > 1e-6f ? $" scale=({t.localScale.x:0.##}, {t.localScale.y:0.##})" : "";
+            float angle = t.localEulerAngles.z;
+            if (Math.Abs(angle) > 0.01f && Math.Abs(angle - 360f) > 0.01f) pose += $" rot={(angle > 180f ? angle - 360f : angle):0.#}";
+            Console.Out.WriteLine($"{new string(' ', depth * 2)}{go.name} ({p.x:0.##}, {p.y:0.##}){pose}{Describe(go)}");
+            foreach (Transform child in go.transform) Dump(child.gameObject, depth + 1, maxDepth);
         }
 
         static string Describe(GameObject go)

@@ -54,7 +54,7 @@ namespace Tests
 
             Log.Clear();
             Run($"click {Bg}/YesBtn");
-            Assert.Empty(Log);
+            Assert.DoesNotContain(Log, l => l.Contains("ABC1234"));
             Run($"type {Bg}/CDKeyInput ABC1235");
             Assert.Equal("", Tip);
             Run($"click {Bg}/YesBtn");

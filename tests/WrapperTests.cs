@@ -62,6 +62,8 @@ namespace Tests
         public void J2_MainButtonFadesOutAndBackIn()
         {
             Start();
+            Run("wait 0.5");
+            Assert.True(Shown("Patriarch/MainMenuBtn"));
             PatriarchCtrUIManager.Instance.SetPatrBtnShow(false);
             Run("wait 0.5");
             Assert.False(Shown("Patriarch/MainMenuBtn"));
@@ -168,13 +170,13 @@ namespace Tests
         {
             Start();
             Run("wait 0.1");
+            Assert.False(Shown("Patriarch/YYHT/Page"));
+            Object.Destroy(Find("HomeUI"));
+            Run("wait 0.1");
             Assert.True(Shown("Patriarch/YYHT/Page"));
             var home = new GameObject("01_button:home");
             Run("wait 0.1");
             Assert.False(Shown("Patriarch/YYHT/Page"));
-            Object.Destroy(home);
-            Run("wait 0.1");
-            Assert.True(Shown("Patriarch/YYHT/Page"));
         }
     }
 }

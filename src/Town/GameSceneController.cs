@@ -181,8 +181,9 @@ namespace Town
 
 			TownMenu.PlayMusic();
 
-			// TalsaVio patriarch UI	
-			PatriarchCtrUIManager.Instance.SetPatrBtnShow (false);
+			// TalsaVio patriarch UI: the parents' button shows on the title menu; leaving for the
+			// promo hides it, and it shows again when the town starts anew.
+			PatriarchCtrUIManager.Instance.SetPatrBtnShow (true);
 		}
 
 		/// <summary>

@@ -1,7 +1,8 @@
 // Stand-in for the SagoTouch library (also imported as CalterelTouch). One TouchDispatcher turns
 // the host's pointer (one finger) into touches and sends each new touch first to the single-touch
 // observers by priority (lower numbers first; an observer that claims a touch and swallows stops
-// it there), then to the enabled touch area under it, which tells the observers on its object.
+// it there), then to the enabled touch areas under it, nearest the camera first, until one that
+// swallows touches; each tells the observers on its object.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -60,6 +61,7 @@ namespace SagoTouch
     {
         public Camera Camera;
         public Rect Bounds;
+        public bool SwallowsTouches = true;
 
         Camera ActiveCamera => Camera ? Camera : Camera.main;
 
@@ -126,8 +128,8 @@ namespace SagoTouch
         readonly List<Entry> m_Observers = new List<Entry>();
         readonly List<ISingleTouchObserver> m_Claimed = new List<ISingleTouchObserver>();
         Touch m_Touch;
-        TouchArea m_Area;
-        bool m_InArea;
+        readonly List<TouchArea> m_Areas = new List<TouchArea>();
+        readonly List<bool> m_InArea = new List<bool>();
 
         /// <summary>The one dispatcher: the scene's, or one made on first use that outlives scene loads.</summary>
         public static TouchDispatcher Instance
@@ -174,11 +176,13 @@ namespace SagoTouch
                 m_Touch.Phase = position != m_Touch.Position ? TouchPhase.Moved : TouchPhase.Stationary;
                 m_Touch.Position = position;
                 foreach (var o in m_Claimed.ToArray()) o.OnTouchMoved(m_Touch);
-                if (m_Area)
+                for (int i = 0; i < m_Areas.Count; i++)
                 {
-                    bool inside = m_Area.isActiveAndEnabled && m_Area.HitTest(m_Touch);
-                    if (inside != m_InArea) m_Area.Notify(o => { if (inside) o.OnTouchEnter(m_Area, m_Touch); else o.OnTouchExit(m_Area, m_Touch); });
-                    m_InArea = inside;
+                    var area = m_Areas[i];
+                    if (!area) continue;
+                    bool inside = area.isActiveAndEnabled && area.HitTest(m_Touch);
+                    if (inside != m_InArea[i]) area.Notify(o => { if (inside) o.OnTouchEnter(area, m_Touch); else o.OnTouchExit(area, m_Touch); });
+                    m_InArea[i] = inside;
                 }
                 return;
             }
@@ -189,8 +193,10 @@ namespace SagoTouch
             m_Touch = null;
             foreach (var o in m_Claimed.ToArray()) o.OnTouchEnded(touch);
             m_Claimed.Clear();
-            if (m_Area) m_Area.Notify(o => o.OnTouchUp(m_Area, touch));
-            m_Area = null;
+            foreach (var area in m_Areas.ToArray())
+                if (area) area.Notify(o => o.OnTouchUp(area, touch));
+            m_Areas.Clear();
+            m_InArea.Clear();
         }
 
         void Begin(Touch touch)
@@ -202,21 +208,17 @@ namespace SagoTouch
                 m_Claimed.Add(e.Observer);
                 if (e.Swallows) return;
             }
-            m_Area = TopAreaUnder(touch);
-            m_InArea = m_Area != null;
-            if (m_Area) m_Area.Notify(o => o.OnTouchDown(m_Area, touch));
-        }
-
-        /// <summary>The enabled touch area under the touch that lies nearest the camera (the latest
-        /// made among equals).</summary>
-        static TouchArea TopAreaUnder(Touch touch)
-        {
-            TouchArea best = null;
+            var under = new List<TouchArea>();
             foreach (var root in Engine.Roots())
                 foreach (var area in root.GetComponentsInChildren<TouchArea>())
-                    if (area.enabled && area.HitTest(touch) && (best == null || area.transform.position.z <= best.transform.position.z))
-                        best = area;
-            return best;
+                    if (area.enabled && area.HitTest(touch)) under.Add(area);
+            foreach (var area in under.OrderBy(a => a.transform.position.z))
+            {
+                m_Areas.Add(area);
+                m_InArea.Add(true);
+                area.Notify(o => o.OnTouchDown(area, touch));
+                if (area.SwallowsTouches) break;
+            }
         }
     }
 }

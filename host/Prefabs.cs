@@ -1,0 +1,166 @@
+// The prefabs that the town's scripts instantiate or load: a tile for each ground type, the
+// payloads (registered as resources "Payloads/<name>"), the tiered payload collections, the road
+// and water smart maps, and each world's starting layout.
+using System.Collections.Generic;
+using SagoCore.Resources;
+using Town;
+using UnityEngine;
+using static Host.Assets;
+using static Host.Make;
+using GridLayout = Town.GridLayout;
+
+namespace Host
+{
+    public static class Prefabs
+    {
+        public static Dictionary<TileBaseType, GameObject> Tiles;
+        public static Dictionary<string, ResourceReference> Payloads;
+        public static SmartMap RoadMap, WaterMap;
+        public static List<ResourceReference> Supers;
+        static Dictionary<string, List<TileRarity>> s_Collections;
+
+        /// <summary>Builds every prefab; run inside Engine.Build so that none of them wakes.</summary>
+        public static void Build()
+        {
+            Payloads = new Dictionary<string, ResourceReference>();
+            RoadMap = SmartMap(SmartType.Road);
+            WaterMap = SmartMap(SmartType.Water);
+            PayloadPrefabs.Build();
+            Tiles = new Dictionary<TileBaseType, GameObject>();
+            foreach (var type in new[] { TileBaseType.Water, TileBaseType.Ground, TileBaseType.Grass, TileBaseType.Concrete, TileBaseType.Dirt, TileBaseType.Sand, TileBaseType.Road })
+                Tiles[type] = Engine.MakePrefab(Tile(type));
+            Supers = new List<ResourceReference> { Payloads["Fountain"], Payloads["Statue"] };
+            s_Collections = new Dictionary<string, List<TileRarity>>
+            {
+                ["GrassPayloads"] = Tiers(new[] { "House", "Cottage" }, new[] { "Treehouse", "House" }),
+                ["GrassBuildingsOnly"] = Tiers(new[] { "House", "Cottage" }, new[] { "Treehouse", "Cottage" }),
+                ["GrassDecorations"] = Tiers(new[] { "Flowers", "Bushes" }, new[] { "Flowers", "Bushes" }),
+                ["ConcretePayloads"] = Tiers(new[] { "Shop", "Apartment" }, new[] { "Tower", "Shop" }),
+                ["ConcreteDecorations"] = Tiers(new[] { "Benches", "Lamps" }, new[] { "Benches", "Lamps" }),
+                ["DirtBuildings"] = Tiers(new[] { "Farmhouse", "Silo" }, new[] { "Windmill", "Farmhouse" }),
+                ["DirtPlants"] = Tiers(new[] { "Carrots", "Cabbages" }, new[] { "Carrots", "Cabbages" }),
+                ["SandPayloads"] = Tiers(new[] { "Sandcastle", "Hut" }, new[] { "Lighthouse", "Hut" }),
+                ["SandDecorations"] = Tiers(new[] { "Shells", "Umbrellas" }, new[] { "Shells", "Umbrellas" }),
+                ["SuperTiles"] = Tiers(new[] { "Fountain", "Statue" }, new[] { "Statue", "Fountain" }),
+                ["GroundDecorations"] = Tiers(new[] { "Rocks", "Tufts" }, new[] { "Rocks", "Tufts" }),
+            };
+        }
+
+        /// <summary>A fresh copy of a collection's tiers: common ones, then every third pick a rarer one.</summary>
+        public static List<TileRarity> Collection(string name)
+        {
+            var tiers = new List<TileRarity>();
+            foreach (var tier in s_Collections[name]) tiers.Add(new TileRarity { Tiles = new List<ResourceReference>(tier.Tiles), UnlockNextRarityCount = tier.UnlockNextRarityCount });
+            return tiers;
+        }
+
+        static List<TileRarity> Tiers(string[] common, string[] rare) => new List<TileRarity>
+        {
+            new TileRarity { Tiles = common.ConvertAll(n => Payloads[n]), UnlockNextRarityCount = 3 },
+            new TileRarity { Tiles = rare.ConvertAll(n => Payloads[n]), UnlockNextRarityCount = 1 },
+        };
+
+        static List<TResult> ConvertAll<T, TResult>(this T[] array, System.Converter<T, TResult> convert) => new List<T>(array).ConvertAll(convert);
+
+        // ---- tiles -------------------------------------------------------------------------------
+
+        /// <summary>A tile: it moves, is dragged, sits in a grid, springs its scale, skews as it moves,
+        /// sinks and floats in the water, and carries a payload in its container.</summary>
+        static GameObject Tile(TileBaseType type)
+        {
+            var root = Obj("Tile_" + type, null, typeof(Town.Tile), typeof(Movable), typeof(Griddable), typeof(SagoTouch.TouchArea), typeof(Grabber),
+                typeof(Dispensable), typeof(Skewer), typeof(Bouncer), typeof(Shadowable), typeof(TileActivator), typeof(Submerser), typeof(SagoUtils.DepthGroupElement));
+            var tile = root.GetComponent<Town.Tile>();
+            tile.Type = type;
+            tile.IsOcean = type == TileBaseType.Water;
+            tile.PlacementSounds = new List<AudioClip> { Clip("Place1", 0.4f), Clip("Place2", 0.4f) };
+            tile.RemovalSound = Clip("Remove", 0.4f);
+            tile.PayloadGrowSound = Clip("Grow", 0.6f);
+            root.GetComponent<Movable>().m_Gravity = 0.6f;
+            var area = root.GetComponent<SagoTouch.TouchArea>();
+            area.Bounds = new Rect(-0.5f, -0.5f, 1f, 1f);
+            foreach (var (field, value) in new[] { ("m_AppearBuoyancy", 0.01f), ("m_AppearDrag", 0.15f), ("m_DropHeight", 0.5f), ("m_FloatBuoyancy", 0.025f), ("m_FloatDamping", 0.1f) })
+                Set(root.GetComponent<Submerser>(), field, value);
+            Set(root.GetComponent<Submerser>(), "m_ContentTintSteps", 7);
+
+            var outer = Obj("Outer", root.transform).transform;
+            var inner = Obj("Inner", outer).transform;
+            root.GetComponent<Skewer>().OuterContainer = outer;
+            root.GetComponent<Skewer>().InnerContainer = inner;
+            var body = Obj("Body", inner).transform;
+            var content = Obj("Content", body, typeof(SubmersibleTile));
+            Visual("Top", content.transform, 1f, 1f);
+            var depresser = Obj("Depresser", content.transform).transform;
+            var griddable = root.GetComponent<Griddable>();
+            griddable.Depresser = depresser;
+            tile.PayloadContainer = Obj("PayloadContainer", depresser, new Vector3(0, 0.3f, -0.1f)).transform;
+            var front = Shape("Front", body, new Vector3(0, -0.4f, 0));
+            var top = Shape("SubmersedTop", body, Vector3.zero);
+            var stencil = Obj("Stencil", body, typeof(SubmersedStencil)).GetComponent<SubmersedStencil>();
+            var submersible = Obj("Submersible", body, typeof(Submersible)).GetComponent<Submersible>();
+            Set(submersible, "m_Transform", body);
+            Set(submersible, "m_Content", content.GetComponent<SubmersibleTile>());
+            Set(submersible, "m_SubmersedFront", front);
+            Set(submersible, "m_SubmersedTop", top);
+            Set(submersible, "m_SubmersedStencil", stencil);
+            Set(submersible, "m_MinElevation", -1f);
+            Set(submersible, "m_Thickness", 0.25f);
+            tile.SuggestionMesh = Inactive(Visual("Suggestion", inner, 0.6f, 0.6f, new Vector3(0, 0.6f, -0.2f))).transform;
+
+            if (type == TileBaseType.Road) PayloadPrefabs.Smart("Road_0000", SmartType.Road, new[] { false, false, false, false }, tile.PayloadContainer);
+            return root;
+        }
+
+        static SubmersedShape Shape(string name, Transform parent, Vector3 position)
+        {
+            var shape = Visual(name, parent, 1f, 0.3f, position).AddComponent<SubmersedShape>();
+            Set(shape, "m_WaterColor", new Color(0.298f, 0.682f, 0.902f));
+            Set(shape, "m_SubmersedColor", new Color(0.278f, 0.639f, 0.843f));
+            Set(shape, "m_MinScale", 0.8f);
+            return shape;
+        }
+
+        // ---- smart maps and layouts ----------------------------------------------------------------
+
+        /// <summary>A map with an entry for each of the sixteen ways the four sides can join.</summary>
+        static SmartMap SmartMap(SmartType type)
+        {
+            var map = ScriptableObject.CreateInstance<SmartMap>();
+            map.name = type + "Map";
+            map.Entries = new List<SmartEntry>();
+            for (int bits = 0; bits < 16; bits++)
+            {
+                var sides = new[] { (bits & 8) != 0, (bits & 4) != 0, (bits & 2) != 0, (bits & 1) != 0 };
+                string name = $"{type}_{(sides[0] ? 1 : 0)}{(sides[1] ? 1 : 0)}{(sides[2] ? 1 : 0)}{(sides[3] ? 1 : 0)}";
+                Payloads[name] = Register("Payloads/" + name, PayloadPrefabs.Smart(name, type, sides, null));
+                map.Entries.Add(new SmartEntry { Config = PayloadPrefabs.Config(sides), ResourceReference = Payloads[name] });
+            }
+            return map;
+        }
+
+        /// <summary>Each world starts with a few tiles, some carrying payloads, and a pond.</summary>
+        public static List<WorldLayout> Layouts()
+        {
+            var layouts = new List<WorldLayout>();
+            var starts = new Dictionary<TileBaseType, (string payload, int column, int row, TileBaseType type)[]>
+            {
+                [TileBaseType.Grass] = new[] { ("House", 17, 0, TileBaseType.Grass), ("Flowers", 18, 1, TileBaseType.Grass), (null, 19, 0, TileBaseType.Road), (null, 20, 0, TileBaseType.Road), ("Cottage", 21, 0, TileBaseType.Grass) },
+                [TileBaseType.Concrete] = new[] { ("Shop", 18, 0, TileBaseType.Concrete), (null, 19, 0, TileBaseType.Road), ("Apartment", 20, 1, TileBaseType.Concrete) },
+                [TileBaseType.Dirt] = new[] { ("Farmhouse", 18, 0, TileBaseType.Dirt), ("Carrots", 19, 0, TileBaseType.Dirt), ("Cabbages", 20, 1, TileBaseType.Dirt) },
+                [TileBaseType.Sand] = new[] { ("Sandcastle", 18, 0, TileBaseType.Sand), ("Shells", 19, 1, TileBaseType.Sand), ("Hut", 21, 0, TileBaseType.Sand) },
+            };
+            foreach (var start in starts)
+            {
+                var layout = ScriptableObject.CreateInstance<GridLayout>();
+                layout.name = start.Key + "Layout";
+                layout.Entries = new List<GridEntry>();
+                foreach (var (payload, column, row, type) in start.Value)
+                    layout.Add(new GridEntry(type, payload == null ? null : Payloads[payload], new GridCoordinate(column, row)));
+                foreach (var column in new[] { 23, 24 })
+                    layout.Add(new GridEntry(TileBaseType.Water, Payloads["Water_0000"], new GridCoordinate(column, 0)));
+                layouts.Add(new WorldLayout { Type = start.Key, Layout = layout });
+            }
+            return layouts;
+        }
+    }
+}
