@@ -13,7 +13,7 @@ namespace Host
         public static void Build()
         {
             foreach (var (name, type, home) in new[] {
-                ("House", TileBaseType.Grass, true), ("Cottage", TileBaseType.Grass, true), ("Treehouse", TileBaseType.Grass, false),
+                ("House", TileBaseType.Grass, true), ("Cottage", TileBaseType.Grass, true), ("Treehouse", TileBaseType.Grass, false), ("Playground", TileBaseType.Grass, false),
                 ("Shop", TileBaseType.Concrete, false), ("Apartment", TileBaseType.Concrete, true), ("Tower", TileBaseType.Concrete, false),
                 ("Farmhouse", TileBaseType.Dirt, true), ("Silo", TileBaseType.Dirt, false), ("Windmill", TileBaseType.Dirt, false),
                 ("Sandcastle", TileBaseType.Sand, false), ("Hut", TileBaseType.Sand, true), ("Lighthouse", TileBaseType.Sand, false),

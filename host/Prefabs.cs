@@ -32,7 +32,7 @@ namespace Host
             Supers = new List<ResourceReference> { Payloads["Fountain"], Payloads["Statue"] };
             s_Collections = new Dictionary<string, List<TileRarity>>
             {
-                ["GrassPayloads"] = Tiers(new[] { "House", "Cottage" }, new[] { "Treehouse", "House" }),
+                ["GrassPayloads"] = Tiers(new[] { "House", "Playground" }, new[] { "Treehouse", "Playground" }),
                 ["GrassBuildingsOnly"] = Tiers(new[] { "House", "Cottage" }, new[] { "Treehouse", "Cottage" }),
                 ["GrassDecorations"] = Tiers(new[] { "Flowers", "Bushes" }, new[] { "Flowers", "Bushes" }),
                 ["ConcretePayloads"] = Tiers(new[] { "Shop", "Apartment" }, new[] { "Tower", "Shop" }),
@@ -89,8 +89,11 @@ namespace Host
             root.GetComponent<Skewer>().InnerContainer = inner;
             var body = Obj("Body", inner).transform;
             var content = Obj("Content", body, typeof(SubmersibleTile));
-            Visual("Top", content.transform, 1f, 1f);
-            var depresser = Obj("Depresser", content.transform).transform;
+            var shadow = root.GetComponent<Shadowable>();
+            shadow.ReplacedMaterial = Material("TileTop");
+            shadow.TintMaterial = Material("TileTopTint");
+            Visual("Top", content.transform, 1f, 1f).GetComponent<MeshRenderer>().sharedMaterial = shadow.ReplacedMaterial;
+            var depresser = Obj("Depresser", body).transform;
             var griddable = root.GetComponent<Griddable>();
             griddable.Depresser = depresser;
             tile.PayloadContainer = Obj("PayloadContainer", depresser, new Vector3(0, 0.3f, -0.1f)).transform;
@@ -106,8 +109,15 @@ namespace Host
             Set(submersible, "m_MinElevation", -1f);
             Set(submersible, "m_Thickness", 0.25f);
             tile.SuggestionMesh = Inactive(Visual("Suggestion", inner, 0.6f, 0.6f, new Vector3(0, 0.6f, -0.2f))).transform;
+            griddable.HasCorners = true;
+            griddable.TopLeftCorner = Inactive(Visual("TopLeftCorner", content.transform, 0.2f, 0.2f, new Vector3(-0.5f, 0.5f, -0.05f)));
+            griddable.TopRightCorner = Inactive(Visual("TopRightCorner", content.transform, 0.2f, 0.2f, new Vector3(0.5f, 0.5f, -0.05f)));
+            griddable.BottomLeftCorner = Inactive(Visual("BottomLeftCorner", content.transform, 0.2f, 0.2f, new Vector3(-0.5f, -0.5f, -0.05f)));
+            griddable.BottomRightCorner = Inactive(Visual("BottomRightCorner", content.transform, 0.2f, 0.2f, new Vector3(0.5f, -0.5f, -0.05f)));
 
-            if (type == TileBaseType.Road) PayloadPrefabs.Smart("Road_0000", SmartType.Road, new[] { false, false, false, false }, tile.PayloadContainer);
+            var alone = new[] { false, false, false, false };
+            if (type == TileBaseType.Road) PayloadPrefabs.Smart("Road_0000", SmartType.Road, alone, tile.PayloadContainer);
+            if (type == TileBaseType.Water) PayloadPrefabs.Smart("Water_0000", SmartType.Water, alone, tile.PayloadContainer);
             return root;
         }
 
@@ -144,10 +154,10 @@ namespace Host
             var layouts = new List<WorldLayout>();
             var starts = new Dictionary<TileBaseType, (string payload, int column, int row, TileBaseType type)[]>
             {
-                [TileBaseType.Grass] = new[] { ("House", 17, 0, TileBaseType.Grass), ("Flowers", 18, 1, TileBaseType.Grass), (null, 19, 0, TileBaseType.Road), (null, 20, 0, TileBaseType.Road), ("Cottage", 21, 0, TileBaseType.Grass) },
-                [TileBaseType.Concrete] = new[] { ("Shop", 18, 0, TileBaseType.Concrete), (null, 19, 0, TileBaseType.Road), ("Apartment", 20, 1, TileBaseType.Concrete) },
-                [TileBaseType.Dirt] = new[] { ("Farmhouse", 18, 0, TileBaseType.Dirt), ("Carrots", 19, 0, TileBaseType.Dirt), ("Cabbages", 20, 1, TileBaseType.Dirt) },
-                [TileBaseType.Sand] = new[] { ("Sandcastle", 18, 0, TileBaseType.Sand), ("Shells", 19, 1, TileBaseType.Sand), ("Hut", 21, 0, TileBaseType.Sand) },
+                [TileBaseType.Grass] = new[] { ("House", 38, 0, TileBaseType.Grass), ("Flowers", 39, 1, TileBaseType.Grass), (null, 0, 0, TileBaseType.Road), (null, 1, 0, TileBaseType.Road), ("Cottage", 2, 0, TileBaseType.Grass) },
+                [TileBaseType.Concrete] = new[] { ("Shop", 39, 0, TileBaseType.Concrete), (null, 0, 0, TileBaseType.Road), ("Apartment", 1, 1, TileBaseType.Concrete) },
+                [TileBaseType.Dirt] = new[] { ("Farmhouse", 39, 0, TileBaseType.Dirt), ("Carrots", 0, 0, TileBaseType.Dirt), ("Cabbages", 1, 1, TileBaseType.Dirt) },
+                [TileBaseType.Sand] = new[] { ("Sandcastle", 39, 0, TileBaseType.Sand), ("Shells", 0, 1, TileBaseType.Sand), ("Hut", 2, 0, TileBaseType.Sand) },
             };
             foreach (var start in starts)
             {
@@ -156,8 +166,8 @@ namespace Host
                 layout.Entries = new List<GridEntry>();
                 foreach (var (payload, column, row, type) in start.Value)
                     layout.Add(new GridEntry(type, payload == null ? null : Payloads[payload], new GridCoordinate(column, row)));
-                foreach (var column in new[] { 23, 24 })
-                    layout.Add(new GridEntry(TileBaseType.Water, Payloads["Water_0000"], new GridCoordinate(column, 0)));
+                foreach (var column in new[] { 4, 5 })
+                    layout.Add(new GridEntry(TileBaseType.Water, null, new GridCoordinate(column, 0)));
                 layouts.Add(new WorldLayout { Type = start.Key, Layout = layout });
             }
             return layouts;

@@ -175,6 +175,14 @@ namespace Host
                     case Toggle tg: sb.Append($" isOn={tg.isOn}"); break;
                     case InputField f: sb.Append($" input=\"{f.text}\""); break;
                     case CanvasGroup g: sb.Append($" alpha={g.alpha:0.##}"); break;
+                    case Renderer r:
+                        if (!r.enabled) sb.Append(" [hidden]");
+                        var block = new MaterialPropertyBlock();
+                        r.GetPropertyBlock(block);
+                        if (block.GetFloat("_Amount") > 0.001f) sb.Append($" shade={block.GetFloat("_Amount"):0.###}");
+                        break;
+                    case ParticleSystem ps: if (ps.isPlaying) sb.Append(" [particles]"); break;
+                    case AudioSource a: if (a.isPlaying) sb.Append($" playing {a.clip?.name} volume={a.volume:0.##}"); break;
                 }
             return sb.ToString();
         }

@@ -24,8 +24,8 @@ namespace Host
         public static readonly TileBaseType[] Worlds = { TileBaseType.Grass, TileBaseType.Concrete, TileBaseType.Dirt, TileBaseType.Sand };
         /// <summary>Worlds whose postcards stay locked until the game is paid.</summary>
         public static readonly TileBaseType[] LockedWorlds = { TileBaseType.Dirt, TileBaseType.Sand };
-        public static readonly TileBaseType[] DispenserTypes = { TileBaseType.Grass, TileBaseType.Road, TileBaseType.Concrete, TileBaseType.Dirt, TileBaseType.Sand };
-        public const float MenuY = 10f, GridY = -4.5f, GridLeft = -20f;
+        public static readonly TileBaseType[] DispenserTypes = { TileBaseType.Grass, TileBaseType.Road, TileBaseType.Concrete, TileBaseType.Dirt, TileBaseType.Sand, TileBaseType.Water };
+        public const float MenuY = 10f, GridY = -4.5f;
         public const int GridWidth = 40, GridHeight = 4;
 
         static Camera s_Camera;
@@ -160,7 +160,7 @@ namespace Host
             var tileGrid = Obj("TileGrid", manager.transform, new Vector3(0, GridY, 0), typeof(Grid), typeof(Mover), typeof(Grabber), typeof(TouchArea)).GetComponent<Grid>();
             Area(tileGrid.gameObject, new Rect(-200f, 0f, 400f, GridHeight * 0.95f), true);
             tileGrid.GetComponent<Mover>().Response = 0.2f;
-            tileGrid.GridContainer = Obj("TileContainer", tileGrid.transform, new Vector3(GridLeft, 0, 0), typeof(Movable)).transform;
+            tileGrid.GridContainer = Obj("TileContainer", tileGrid.transform, Vector3.zero, typeof(Movable)).transform;
             tileGrid.FillType = TileBaseType.Null;
             tileGrid.Layouts = Prefabs.Layouts();
             tileGrid.LittleSplashSound = Clip("LittleSplash", 0.5f);

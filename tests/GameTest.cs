@@ -38,6 +38,37 @@ namespace Tests
 
         protected static GameObject Find(string path) => Script.Find(path);
 
+        Vector3 m_Finger;
+
+        static Vector3 Screen(Vector3 world) => Camera.main.WorldToScreenPoint(world);
+
+        /// <summary>Puts the finger down at a world point of the main camera, for one frame.</summary>
+        protected void Down(float x, float y)
+        {
+            m_Finger = new Vector3(x, y, 0);
+            Input.SimulateMouse(Screen(m_Finger), true);
+            Engine.Frame();
+        }
+
+        /// <summary>Moves the held finger to a world point over the time given.</summary>
+        protected void MoveTo(float x, float y, float seconds)
+        {
+            Vector3 from = m_Finger, to = new Vector3(x, y, 0);
+            int frames = Math.Max(1, (int)Math.Round(seconds / Engine.FrameTime));
+            for (int i = 1; i <= frames; i++)
+            {
+                m_Finger = Vector3.Lerp(from, to, (float)i / frames);
+                Input.SimulateMouse(Screen(m_Finger), true);
+                Engine.Frame();
+            }
+        }
+
+        protected void Up()
+        {
+            Input.SimulateMouse(Screen(m_Finger), false);
+            Engine.Frame();
+        }
+
         protected static T Get<T>(string path) => Find(path).GetComponent<T>();
 
         protected static bool Shown(string path) => Find(path) is GameObject go && go.activeInHierarchy;
