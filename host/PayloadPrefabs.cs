@@ -26,9 +26,9 @@ namespace Host
                 Add(name, Decorations(name, type));
         }
 
-        static void Add(string name, GameObject prefab) => Prefabs.Payloads[name] = Register("Payloads/" + name, prefab);
+        internal static void Add(string name, GameObject prefab) => Prefabs.Payloads[name] = Register("Payloads/" + name, prefab);
 
-        static GameObject Payload(string name, TileBaseType type, bool decorative, bool home, Transform parent = null)
+        internal static GameObject Payload(string name, TileBaseType type, bool decorative, bool home, Transform parent = null)
         {
             var go = Obj(name, parent, typeof(TilePayload));
             var payload = go.GetComponent<TilePayload>();
@@ -40,7 +40,7 @@ namespace Host
         }
 
         /// <summary>A building: it plays a sound when placed and when tapped, and bounces.</summary>
-        static GameObject Building(string name, TileBaseType type, bool home)
+        internal static GameObject Building(string name, TileBaseType type, bool home)
         {
             var go = Payload(name, type, false, home);
             var audio = go.AddComponent<AudioActivation>();

@@ -26,20 +26,21 @@ namespace Host
             RoadMap = SmartMap(SmartType.Road);
             WaterMap = SmartMap(SmartType.Water);
             PayloadPrefabs.Build();
+            KindPrefabs.Build();
             Tiles = new Dictionary<TileBaseType, GameObject>();
             foreach (var type in new[] { TileBaseType.Water, TileBaseType.Ground, TileBaseType.Grass, TileBaseType.Concrete, TileBaseType.Dirt, TileBaseType.Sand, TileBaseType.Road })
                 Tiles[type] = Engine.MakePrefab(Tile(type));
             Supers = new List<ResourceReference> { Payloads["Fountain"], Payloads["Statue"] };
             s_Collections = new Dictionary<string, List<TileRarity>>
             {
-                ["GrassPayloads"] = Tiers(new[] { "House", "Playground" }, new[] { "Treehouse", "Playground" }),
-                ["GrassBuildingsOnly"] = Tiers(new[] { "House", "Cottage" }, new[] { "Treehouse", "Cottage" }),
+                ["GrassPayloads"] = Tiers(new[] { "House", "Playground", "FlowerBed", "Carousel" }, new[] { "Castle", "FerrisWheel", "Stadium", "PartyHouse", "Airport" }),
+                ["GrassBuildingsOnly"] = Tiers(new[] { "House", "Cottage", "School", "FireStation" }, new[] { "Treehouse", "CandyStore", "Castle" }),
                 ["GrassDecorations"] = Tiers(new[] { "Flowers", "Bushes" }, new[] { "Flowers", "Bushes" }),
-                ["ConcretePayloads"] = Tiers(new[] { "Shop", "Apartment" }, new[] { "Tower", "Shop" }),
+                ["ConcretePayloads"] = Tiers(new[] { "Shop", "Apartment" }, new[] { "Tower", "RobotFactory", "RocketLaunch", "Construction", "FartFactory", "Fireworks", "MouseHouse", "PopUpShop", "MusicShop", "RadioTower", "Billboard" }),
                 ["ConcreteDecorations"] = Tiers(new[] { "Benches", "Lamps" }, new[] { "Benches", "Lamps" }),
-                ["DirtBuildings"] = Tiers(new[] { "Farmhouse", "Silo" }, new[] { "Windmill", "Farmhouse" }),
+                ["DirtBuildings"] = Tiers(new[] { "Farmhouse", "Silo", "Farm", "Orchard" }, new[] { "Windmill", "WindTurbine", "Cave", "Volcano", "Geyser", "VeggiePatch" }),
                 ["DirtPlants"] = Tiers(new[] { "Carrots", "Cabbages" }, new[] { "Carrots", "Cabbages" }),
-                ["SandPayloads"] = Tiers(new[] { "Sandcastle", "Hut" }, new[] { "Lighthouse", "Hut" }),
+                ["SandPayloads"] = Tiers(new[] { "Sandcastle", "Hut", "Sandbox", "BalloonStand" }, new[] { "Lighthouse", "PalmIsland", "Treasure", "Pagoda" }),
                 ["SandDecorations"] = Tiers(new[] { "Shells", "Umbrellas" }, new[] { "Shells", "Umbrellas" }),
                 ["SuperTiles"] = Tiers(new[] { "Fountain", "Statue" }, new[] { "Statue", "Fountain" }),
                 ["GroundDecorations"] = Tiers(new[] { "Rocks", "Tufts" }, new[] { "Rocks", "Tufts" }),
@@ -168,6 +169,10 @@ namespace Host
                     layout.Add(new GridEntry(type, payload == null ? null : Payloads[payload], new GridCoordinate(column, row)));
                 foreach (var column in new[] { 4, 5 })
                     layout.Add(new GridEntry(TileBaseType.Water, null, new GridCoordinate(column, 0)));
+                var kinds = KindPrefabs.ByWorld[start.Key];
+                for (int i = 0; i < kinds.Length; i++)
+                    layout.Add(new GridEntry(start.Key, Payloads[kinds[i]], new GridCoordinate((36 + i) % 40, 3)));
+                layout.Add(new GridEntry(start.Key, Payloads["Gift"], new GridCoordinate(9, 2)));
                 layouts.Add(new WorldLayout { Type = start.Key, Layout = layout });
             }
             return layouts;

@@ -156,6 +156,9 @@ namespace Host
             manager.WrapBoundsLeft = Obj("WrapBoundsLeft", manager.transform, new Vector3(-7.5f, 0, 0)).transform;
             manager.WrapBoundsRight = Obj("WrapBoundsRight", manager.transform, new Vector3(7.5f, 0, 0)).transform;
             manager.Boats = Characters.Boats(manager.transform);
+            var waves = Obj("Waves", manager.transform, new Vector3(0, GridY - 0.2f, -0.5f), typeof(WaveController), typeof(WaveManager));
+            waves.GetComponent<WaveManager>().WaveParent = waves.transform;
+            for (int i = 0; i < 3; i++) Visual("Wave" + i, waves.transform, 2f, 0.2f, new Vector3(-5f + 5f * i, 0, 0)).AddComponent<Wave>().Renderer = waves.transform.GetChild(i).GetComponent<MeshRenderer>();
 
             var tileGrid = Obj("TileGrid", manager.transform, new Vector3(0, GridY, 0), typeof(Grid), typeof(Mover), typeof(Grabber), typeof(TouchArea)).GetComponent<Grid>();
             Area(tileGrid.gameObject, new Rect(-200f, 0f, 400f, GridHeight * 0.95f), true);
@@ -242,7 +245,7 @@ namespace Host
             music.VolumeFadeResponse = 0.05f;
             music.MaxVolume = 0.8f;
             music.InstrumentLoops = new List<LevelLoop>();
-            foreach (var (name, count) in new[] { ("Drums", 0), ("Bass", 2), ("Piano", 4), ("Strings", 6) })
+            foreach (var (name, count) in new[] { ("Drums", 0), ("Bass", 6), ("Piano", 12), ("Strings", 16) })
                 music.InstrumentLoops.Add(new LevelLoop { Loop = Clip("Loop" + name, 8f), StartAtCount = count });
         }
     }

@@ -9,18 +9,36 @@ using Grid = Town.Grid;
 
 namespace Tests
 {
-    /// <summary>J11 the world's start, J12 building with tiles, J13 the grid.</summary>
-    public class WorldTests : GameTest
+    /// <summary>A running town: choosing a world, and finding its tiles and dispensers.</summary>
+    public abstract class TownTest : GameTest
     {
         protected const string Managers = "Game/World", Slots = "Game/World/GridManager/TileGrid/TileContainer";
         protected GridManager Grids => Get<GridManager>(Managers + "/GridManager");
 
-        /// <summary>Chooses the grass world on the title menu and waits for the pan to end.</summary>
-        protected void StartGrassWorld()
+        /// <summary>Chooses a world on the title menu (unlocking the game first for a locked one) and
+        /// waits for the pan to end.</summary>
+        protected void StartWorld(TileBaseType world)
         {
             Start();
-            Run("wait 2\ndrag 1 10 -2.5 10 0.6\nwait 2\ntap 0 10\nwait 4.5");
+            Run("wait 2");
+            if (world == TileBaseType.Dirt || world == TileBaseType.Sand)
+            {
+                PatriarchCtrUIManager.Instance.ShowSkipPayTop();
+                Run("click Patriarch/Secondary/TopToPayPanel/BackgroundImg/YesBtn");
+                Find("Patriarch/Secondary/BuyPanel").SendMessage("PaySucceed");
+                Run("click Patriarch/Secondary/BuyPanel/BackgroundImg/CloseBtn");
+            }
+            Run(world switch
+            {
+                TileBaseType.Grass => "drag 1 10 -2.5 10 0.6\nwait 2",
+                TileBaseType.Concrete => "drag 1 10 -2.5 10 0.6\nwait 2\ntap 5 10\nwait 2",
+                TileBaseType.Dirt => "tap -5 10\nwait 2",
+                _ => "",
+            });
+            Run("tap 0 10\nwait 4.5");
         }
+
+        protected void StartGrassWorld() => StartWorld(TileBaseType.Grass);
 
         protected Tile TileAt(int column, int row) => Grids.TileGrid.GriddableForCoordinate(new GridCoordinate(column, row))?.transform.GetComponent<Tile>();
 
@@ -30,7 +48,11 @@ namespace Tests
             var dispenser = Find($"{Managers}/DispenserManager/Dispenser_{type}").transform;
             return dispenser.GetComponentsInChildren<Tile>().LastOrDefault(t => Vector2.Distance(t.transform.position, dispenser.position) < 0.6f);
         }
+    }
 
+    /// <summary>J11 the world's start, J12 building with tiles, J13 the grid.</summary>
+    public class WorldTests : TownTest
+    {
         [Fact]
         public void J11_ChoosingAWorldLoadsItAndPansTheCameraDownToIt()
         {
@@ -77,6 +99,7 @@ namespace Tests
         }
 
         const float Row1 = -2.825f, Row3 = -0.925f;
+        static readonly string[] GrassBuildings = { "House", "Cottage", "School", "FireStation", "Treehouse", "CandyStore", "Castle" };
 
         [Fact]
         public void J12_ADispensedTileIsPulledOutPlacedAndGrowsAPayload()
@@ -107,11 +130,11 @@ namespace Tests
             Assert.Same(tile, TileAt(1, 1));
             Assert.Contains(Log, l => l == "[audio] Place1" || l == "[audio] Place2");
             Run("wait 0.5");
-            Assert.DoesNotContain(Log, l => l.EndsWith("Placed") && (l.Contains("House") || l.Contains("Cottage") || l.Contains("Treehouse")));
+            Assert.DoesNotContain("[audio] Grow", Log);
             Run("wait 1");
             Assert.NotNull(Dispensed("Grass"));
-            Assert.Contains(tile.Payload.name, new[] { "House(Clone)", "Cottage(Clone)", "Treehouse(Clone)" });
-            Assert.Contains(Log, l => l == $"[audio] {tile.Payload.name.Replace("(Clone)", "")}Placed");
+            Assert.Contains(tile.Payload.name.Replace("(Clone)", ""), GrassBuildings);
+            Assert.Contains("[audio] Grow", Log);
             Assert.Equal(1f, tile.transform.localScale.y, 1);
             foreach (var (column, row) in new[] { (0, 1), (2, 1), (1, 2) })
                 Assert.Equal(TileBaseType.Grass, TileAt(column, row).Type);
@@ -168,9 +191,10 @@ namespace Tests
             Assert.Equal(3f, Find($"{Slots}/Slot_1_39").transform.position.x, 1);
             Assert.False(water.activeSelf);
             Run("drag 5 -4 -6 -4 1.5\ndrag 5 -4 -6 -4 1.5\nwait 1");
-            Assert.Equal(-4f, container.position.x, 1);
+            // Scrolling left shows the gift at column 9, which widens the grid by 3 toward it.
+            Assert.Equal(-7f, container.position.x, 1);
             Assert.True(water.activeSelf);
-            Assert.Equal(-6f, TileAt(38, 0).transform.position.x, 1);
+            Assert.Equal(-9f, TileAt(38, 0).transform.position.x, 1);
         }
 
         [Fact]
@@ -231,9 +255,9 @@ namespace Tests
             StartGrassWorld();
             var payloads = Get<PayloadManager>(Managers + "/PayloadManager");
             var byRoad = Enumerable.Range(0, 8).Select(_ => payloads.GetPayload(TileAt(2, 0), Grids.TileGrid).ResourcePath).ToList();
-            Assert.All(byRoad, n => Assert.Contains(n, new[] { "Payloads/House", "Payloads/Cottage", "Payloads/Treehouse" }));
+            Assert.All(byRoad, n => Assert.Contains(n.Replace("Payloads/", ""), GrassBuildings));
             var inland = Enumerable.Range(0, 8).Select(_ => payloads.GetPayload(TileAt(38, 0), Grids.TileGrid).ResourcePath).ToList();
-            Assert.Contains("Payloads/Playground", inland);
+            Assert.Contains(inland, n => new[] { "Payloads/Playground", "Payloads/FlowerBed", "Payloads/Carousel" }.Contains(n));
             Assert.Null(payloads.GetPayload(TileAt(0, 0), Grids.TileGrid));
 
             var dirt = Dispensed("Dirt");
@@ -243,7 +267,7 @@ namespace Tests
             Up();
             Run("wait 2");
             Assert.Same(dirt, TileAt(3, 1));
-            Assert.Contains(dirt.Payload.name, new[] { "Farmhouse(Clone)", "Silo(Clone)", "Windmill(Clone)" });
+            Assert.Contains(dirt.Payload.name, new[] { "Farmhouse(Clone)", "Silo(Clone)", "Farm(Clone)", "Orchard(Clone)" });
             var beside = Dispensed("Dirt");
             Down(0.55f, 3.3f);
             MoveTo(4f, Row1, 1.5f);
@@ -261,7 +285,7 @@ namespace Tests
             var collection = Get<PayloadManager>(Managers + "/PayloadManager").ConcretePayloads;
             var picks = Enumerable.Range(0, 8).Select(_ => collection.Next().ResourcePath).ToList();
             Assert.All(picks.Take(3), p => Assert.Contains(p, new[] { "Payloads/Shop", "Payloads/Apartment" }));
-            Assert.Contains(picks[3], new[] { "Payloads/Tower", "Payloads/Shop" });
+            Assert.Contains(picks[3], collection.TileRarities[1].Tiles.Select(t => t.ResourcePath));
             for (int i = 1; i < 3; i++) Assert.NotEqual(picks[i - 1], picks[i]);
 
             var single = new TileRarity { Tiles = new List<ResourceReference> { collection.TileRarities[0].Tiles[0] } };

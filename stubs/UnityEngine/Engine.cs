@@ -32,9 +32,14 @@ namespace UnityEngine
 
         // ---- start-up and scenes ------------------------------------------------------------
 
-        /// <summary>Forgets every object, timer and scene: a fresh engine (tests start with it).</summary>
+        /// <summary>Destroys every object as quitting would, and forgets every timer and scene: a
+        /// fresh engine (each start begins with it).</summary>
         public static void Reset()
         {
+            s_Suspend = 0;
+            foreach (var go in s_Objects.ToArray())
+                if (!go.m_Destroyed && go.transform.m_Parent == null) DestroyNow(go);
+            FlushDestroy();
             foreach (var go in s_Objects.ToArray()) go.m_Destroyed = true;
             foreach (var mb in s_Behaviours) mb.m_Destroyed = true;
             s_Objects.Clear(); s_Behaviours.Clear(); s_Coroutines.Clear(); s_Invokes.Clear();
