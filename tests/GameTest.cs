@@ -77,7 +77,7 @@ namespace Tests
         {
             Application.logMessageReceived -= OnLog;
             File.Delete(m_Prefs);
-            Assert.Empty(Errors);
+            Assert.True(Errors.Count == 0, string.Join("\n\n", Errors));
         }
     }
 }

@@ -61,7 +61,8 @@ namespace SagoUtils
         void Destroy();
     }
 
-    /// <summary>Keeps inactive copies of a prefab under itself; Spawn hands one out, Destroy takes it back.</summary>
+    /// <summary>Keeps inactive copies of a prefab under itself, made from its own copy of the prefab
+    /// (so the original may go); Spawn hands one out, Destroy takes it back.</summary>
     public class GameObjectPool : MonoBehaviour
     {
         public enum ExhaustBehaviour { Grow, Ignore }
@@ -77,7 +78,10 @@ namespace SagoUtils
             var go = new GameObject("Pool (" + prefab.name + ")");
             go.transform.SetParent(parent, false);
             var pool = go.AddComponent<GameObjectPool>();
-            pool.m_Prefab = prefab;
+            pool.m_Prefab = Instantiate(prefab);
+            pool.m_Prefab.name = prefab.name;
+            pool.m_Prefab.SetActive(false);
+            pool.m_Prefab.transform.SetParent(go.transform, false);
             for (int i = 0; i < poolSize; i++) pool.m_Free.Push(pool.Make());
             return pool;
         }
@@ -86,7 +90,6 @@ namespace SagoUtils
         {
             var go = Instantiate(m_Prefab);
             go.name = m_Prefab.name;
-            go.SetActive(false);
             go.transform.SetParent(transform, false);
             m_Members.Add(go);
             foreach (var pooled in go.GetComponents<IPooledObject>()) pooled.GameObjectPool = this;
