@@ -172,6 +172,12 @@ namespace Host
                 var kinds = KindPrefabs.ByWorld[start.Key];
                 for (int i = 0; i < kinds.Length; i++)
                     layout.Add(new GridEntry(start.Key, Payloads[kinds[i]], new GridCoordinate((36 + i) % 40, 3)));
+                if (KindPrefabs.AlsoShown.TryGetValue(start.Key, out var other))
+                {
+                    var more = KindPrefabs.ByWorld[other];
+                    for (int i = 0; i < more.Length; i++)
+                        layout.Add(new GridEntry(other, Payloads[more[i]], new GridCoordinate(40 - more.Length + i, 2)));
+                }
                 layout.Add(new GridEntry(start.Key, Payloads["Gift"], new GridCoordinate(9, 2)));
                 layouts.Add(new WorldLayout { Type = start.Key, Layout = layout });
             }

@@ -245,7 +245,7 @@ namespace Host
             music.VolumeFadeResponse = 0.05f;
             music.MaxVolume = 0.8f;
             music.InstrumentLoops = new List<LevelLoop>();
-            foreach (var (name, count) in new[] { ("Drums", 0), ("Bass", 6), ("Piano", 12), ("Strings", 16) })
+            foreach (var (name, count) in new[] { ("Drums", 0), ("Bass", 6), ("Piano", 12), ("Strings", 19) })
                 music.InstrumentLoops.Add(new LevelLoop { Loop = Clip("Loop" + name, 8f), StartAtCount = count });
         }
     }

@@ -10,25 +10,40 @@ namespace Tests
     /// <summary>J14: every kind of building placed and tapped in the running town.</summary>
     public class BuildingTests : TownTest
     {
-        TilePayload Kind(TileBaseType world, string name) =>
-            TileAt((36 + System.Array.IndexOf(Host.KindPrefabs.ByWorld[world], name)) % 40, 3).Payload;
+        /// <summary>Where a world's layout shows a kind: its own kinds in the top row, the other
+        /// world's a row lower.</summary>
+        static (int column, int row) Cell(TileBaseType world, string name)
+        {
+            int i = System.Array.IndexOf(Host.KindPrefabs.ByWorld[world], name);
+            if (i >= 0) return ((36 + i) % 40, 3);
+            var other = Host.KindPrefabs.ByWorld[Host.KindPrefabs.AlsoShown[world]];
+            return (40 - other.Length + System.Array.IndexOf(other, name), 2);
+        }
+
+        TilePayload Kind(TileBaseType world, string name)
+        {
+            var (column, row) = Cell(world, name);
+            return TileAt(column, row).Payload;
+        }
 
         Transform Part(TileBaseType world, string name, string path) => Kind(world, name).transform.Find(path);
 
-        /// <summary>Taps the kind's tile in the top row of the layout.</summary>
+        /// <summary>Taps the kind's tile (off its centre in the lower row, clear of the character).</summary>
         void Tap(TileBaseType world, string name, float wait = 0.3f)
         {
-            int i = System.Array.IndexOf(Host.KindPrefabs.ByWorld[world], name);
-            Run($"tap {i - 4} -0.9\nwait {wait}");
+            var (column, row) = Cell(world, name);
+            float x = column >= 20 ? column - 40 : column;
+            Run(row == 3 ? $"tap {x} -0.9\nwait {wait}" : $"tap {x - 0.35f} -1.9\nwait {wait}");
         }
 
         bool Heard(string clip) => Log.Contains("[audio] " + clip);
 
         /// <summary>Picks the tile up and throws it off the board, where it falls and is disposed.</summary>
-        void ThrowAway(int column)
+        void ThrowAway(TileBaseType world, string name)
         {
-            float x = column >= 36 ? column - 40 : column;
-            Down(x, -0.9f);
+            var (column, row) = Cell(world, name);
+            float x = column >= 20 ? column - 40 : column;
+            Down(row == 3 ? x : x - 0.35f, row == 3 ? -0.9f : -1.9f);
             Run("wait 0.45");
             MoveTo(x, 6f, 0.3f);
             Up();
@@ -76,6 +91,31 @@ namespace Tests
             Assert.True(Heard("Sprout") && Heard("Bloom"));
             Assert.Single(Kind(grass, "FlowerBed").GetComponentsInChildren<Flower>(), f => f.IsGrown);
 
+            var dirt = TileBaseType.Grass;
+            Log.Clear();
+            Tap(dirt, "Farm", 1f);
+            Assert.Equal(1, Part(dirt, "Farm", "Barn/Doors").GetComponent<MeshAnimator>().CurrentIndex);
+            Assert.True(Heard("CowCall"));
+            var apples = Kind(dirt, "Orchard").GetComponentsInChildren<Fruit>();
+            Assert.All(apples, a => Assert.True(a.IsReadyToFall));
+            Tap(dirt, "Orchard", 0.5f);
+            Assert.Single(apples, a => !a.IsReadyToFall);
+            Assert.Single(Kind(dirt, "VeggiePatch").GetComponentsInChildren<Veggie>(), v => v.IsGrown);
+            var blades = Part(dirt, "WindTurbine", "Blades");
+            float angle = blades.localEulerAngles.z;
+            Tap(dirt, "WindTurbine", 0.1f);
+            Assert.NotEqual(angle, blades.localEulerAngles.z);
+            Assert.Equal(1f, Part(dirt, "Cave", "EyeLeft/Sclera").localScale.y, 2);
+            Assert.Equal(1f, Part(dirt, "Cave", "EyeRight/Sclera").localScale.y, 2);
+            Tap(dirt, "Geyser");
+            Assert.True(Heard("Gush"));
+            Assert.True(Part(dirt, "Geyser", "Spray").GetComponent<ParticleSystem>().isPlaying);
+            Run("wait 7");
+            Assert.True(Part(dirt, "Volcano", "Smoke").GetComponent<ParticleSystem>().emitted > 0);
+            var puff = Part(dirt, "Geyser", "Puff").GetComponent<ParticleSystem>();
+            ThrowAway(dirt, "Geyser");
+            Assert.True(puff.isPlaying || Heard("BigSplash"));
+
             var concrete = TileBaseType.Concrete;
             StartWorld(concrete);
             Log.Clear();
@@ -113,45 +153,20 @@ namespace Tests
             float wiggle = 0f;
             for (int i = 0; i < 400 && wiggle == 0f; i++) { Run("wait 0.02"); wiggle = ear.localEulerAngles.z; }
             Assert.NotEqual(0f, wiggle);
-            ThrowAway(36 + 8);
+            ThrowAway(concrete, "RadioTower");
             Assert.False(radio.isPlaying);
 
-            var dirt = TileBaseType.Dirt;
-            StartWorld(dirt);
-            Log.Clear();
-            Tap(dirt, "Farm", 1f);
-            Assert.Equal(1, Part(dirt, "Farm", "Barn/Doors").GetComponent<MeshAnimator>().CurrentIndex);
-            Assert.True(Heard("CowCall"));
-            var apples = Kind(dirt, "Orchard").GetComponentsInChildren<Fruit>();
-            Assert.All(apples, a => Assert.True(a.IsReadyToFall));
-            Tap(dirt, "Orchard", 0.5f);
-            Assert.Single(apples, a => !a.IsReadyToFall);
-            Assert.Single(Kind(dirt, "VeggiePatch").GetComponentsInChildren<Veggie>(), v => v.IsGrown);
-            var blades = Part(dirt, "WindTurbine", "Blades");
-            float angle = blades.localEulerAngles.z;
-            Tap(dirt, "WindTurbine", 0.1f);
-            Assert.NotEqual(angle, blades.localEulerAngles.z);
-            Assert.Equal(1f, Part(dirt, "Cave", "EyeLeft/Sclera").localScale.y, 2);
-            Assert.Equal(1f, Part(dirt, "Cave", "EyeRight/Sclera").localScale.y, 2);
-            Tap(dirt, "Geyser");
-            Assert.True(Heard("Gush"));
-            Assert.True(Part(dirt, "Geyser", "Spray").GetComponent<ParticleSystem>().isPlaying);
-            Run("wait 7");
-            Assert.True(Part(dirt, "Volcano", "Smoke").GetComponent<ParticleSystem>().emitted > 0);
-            var puff = Part(dirt, "Geyser", "Puff").GetComponent<ParticleSystem>();
-            ThrowAway(36 + 6);
-            Assert.True(puff.isPlaying || Heard("BigSplash"));
-
-            var sand = TileBaseType.Sand;
-            StartWorld(sand);
+            var sand = TileBaseType.Concrete;
             Log.Clear();
             Tap(sand, "PalmIsland", 0.1f);
             Assert.True(Heard("Rustle"));
             Assert.NotEqual(0f, Part(sand, "PalmIsland", "Island/Palm1").localEulerAngles.z);
             var sandFrames = Part(sand, "Sandbox", "Sand").GetComponent<MeshAnimator>();
             Tap(sand, "Sandbox", 0.5f);
+            int firstFrame = sandFrames.CurrentIndex;
             Tap(sand, "Sandbox", 0.5f);
-            Assert.NotEqual(0, sandFrames.CurrentIndex + Kind(sand, "Sandbox").GetComponentsInChildren<Crab>(true).Length - 1);
+            Assert.NotEqual(firstFrame, sandFrames.CurrentIndex);
+            Assert.Equal(sandFrames.CurrentIndex == sandFrames.LastIndex, Part(sand, "Sandbox", "Crab").gameObject.activeSelf);
             Tap(sand, "Treasure", 0.5f);
             Assert.True(Heard("ChestOpen"));
             Assert.True(Part(sand, "Treasure", "Chest/Opened").gameObject.activeSelf);
@@ -186,24 +201,23 @@ namespace Tests
             StartGrassWorld();
             Run("wait 3");
             var loops = Get<MusicManager>(Managers + "/MusicManager").InstrumentLoops;
-            Assert.Equal(12, MusicManager.ActivePayloadCount);
-            Assert.All(loops.Take(3), l => Assert.InRange(l.Volume, 0.7f, 0.8f));
-            Assert.Equal(0f, loops[3].Volume, 3);
-            ThrowAway(36 + 2);
-            Assert.Equal(11, MusicManager.ActivePayloadCount);
+            Assert.Equal(19, MusicManager.ActivePayloadCount);
+            Assert.All(loops, l => Assert.InRange(l.Volume, 0.7f, 0.8f));
+            ThrowAway(TileBaseType.Grass, "Castle");
+            Assert.Equal(18, MusicManager.ActivePayloadCount);
             Run("wait 2");
-            Assert.True(loops[2].Volume < 0.2f);
-            Assert.InRange(loops[1].Volume, 0.7f, 0.8f);
+            Assert.True(loops[3].Volume < 0.2f);
+            Assert.InRange(loops[2].Volume, 0.7f, 0.8f);
         }
 
         [Fact]
         public void Barn_ShowsItsAnimalsInNameOrderAndWrapsRound()
         {
-            StartWorld(TileBaseType.Dirt);
+            StartGrassWorld();
             Log.Clear();
-            for (int i = 0; i < 7; i++) Tap(TileBaseType.Dirt, "Farm", 1f);
+            for (int i = 0; i < 7; i++) Tap(TileBaseType.Grass, "Farm", 1f);
             Assert.Equal(new[] { "CowCall", "PigCall", "SheepCall", "CowCall" }, Log.Where(l => l.EndsWith("Call")).Select(l => l.Substring(8)).ToArray());
-            Assert.Equal(1, Part(TileBaseType.Dirt, "Farm", "Barn/Doors").GetComponent<MeshAnimator>().CurrentIndex);
+            Assert.Equal(1, Part(TileBaseType.Grass, "Farm", "Barn/Doors").GetComponent<MeshAnimator>().CurrentIndex);
         }
 
         [Fact]
@@ -222,13 +236,13 @@ namespace Tests
         [Fact]
         public void ParticleActivation_WaitsBeforeItPlaysAgainAndOtherwiseOnlySounds()
         {
-            StartWorld(TileBaseType.Dirt);
+            StartGrassWorld();
             Log.Clear();
-            Tap(TileBaseType.Dirt, "Geyser", 0.3f);
-            Tap(TileBaseType.Dirt, "Geyser", 0.8f);
+            Tap(TileBaseType.Grass, "Geyser", 0.3f);
+            Tap(TileBaseType.Grass, "Geyser", 0.8f);
             Assert.Equal(1, Log.Count(l => l == "[audio] Gush"));
             Assert.Equal(1, Log.Count(l => l == "[audio] Gurgle"));
-            Tap(TileBaseType.Dirt, "Geyser", 0.1f);
+            Tap(TileBaseType.Grass, "Geyser", 0.1f);
             Assert.Equal(2, Log.Count(l => l == "[audio] Gush"));
         }
 

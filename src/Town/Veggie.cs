@@ -91,7 +91,7 @@ namespace Town
         {
             get
             {
-                return this.m_SplatterParticles = this.m_SplatterParticles ?? this.GetComponentInChildren<ParticleSystem>();
+                return this.m_SplatterParticles = this.m_SplatterParticles ?? this.GetComponentInChildren<ParticleSystem>(true);
             }
         }
 

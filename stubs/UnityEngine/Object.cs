@@ -158,9 +158,10 @@ namespace UnityEngine
             return list.ToArray();
         }
 
-        static bool Collect<T>(Transform t, bool includeInactive, List<T> list, bool first)
+        // The object itself is always searched; its children only while active, unless asked.
+        static bool Collect<T>(Transform t, bool includeInactive, List<T> list, bool first, bool root = true)
         {
-            if (!includeInactive && !t.m_GameObject.IsActiveChain()) return false;
+            if (!root && !includeInactive && !t.m_GameObject.IsActiveChain()) return false;
             foreach (var c in t.m_GameObject.m_Components)
                 if (!c.m_Destroyed && c is T x)
                 {
@@ -168,7 +169,7 @@ namespace UnityEngine
                     if (first) return true;
                 }
             foreach (var child in t.m_Children.ToArray())
-                if (!child.m_Destroyed && Collect(child, includeInactive, list, first)) return true;
+                if (!child.m_Destroyed && Collect(child, includeInactive, list, first, false)) return true;
             return false;
         }
 
