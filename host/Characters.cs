@@ -79,6 +79,41 @@ namespace Host
             return prop;
         }
 
+        /// <summary>What characters on each payload may wear: hand and head props and vehicles.</summary>
+        static readonly Dictionary<string, (string name, PropPosition position, PropType type, Expression face, string engine)[]> s_Props =
+            new Dictionary<string, (string, PropPosition, PropType, Expression, string)[]>
+        {
+            ["House"] = new[] { ("Balloon", PropPosition.LeftHand, PropType.None, Expression.Happy, (string)null) },
+            ["Cottage"] = new[] { ("WateringCan", PropPosition.RightHand, PropType.None, Expression.Happy, (string)null) },
+            ["Treehouse"] = new[] { ("Binoculars", PropPosition.LeftHand, PropType.None, Expression.Surprised, (string)null) },
+            ["School"] = new[] { ("Book", PropPosition.LeftHand, PropType.None, Expression.Happy, (string)null) },
+            ["FireStation"] = new[] { ("FireHelmet", PropPosition.Head, PropType.Firefighter, Expression.Excited, (string)null) },
+            ["Castle"] = new[] { ("Crown", PropPosition.Head, PropType.None, Expression.Happy, (string)null) },
+            ["Stadium"] = new[] { ("Ball", PropPosition.RightHand, PropType.None, Expression.Excited, (string)null) },
+            ["Airport"] = new[] { ("Plane", PropPosition.Vehicle, PropType.None, Expression.Excited, "PlaneEngine") },
+            ["Shop"] = new[] { ("ShoppingBag", PropPosition.RightHand, PropType.None, Expression.Happy, (string)null) },
+            ["Tower"] = new[] { ("PoliceCap", PropPosition.Head, PropType.Police, Expression.Surprised, (string)null) },
+            ["RocketLaunch"] = new[] { ("RocketShip", PropPosition.Vehicle, PropType.None, Expression.Excited, "RocketEngine") },
+            ["Construction"] = new[] { ("HardHat", PropPosition.Head, PropType.None, Expression.Happy, (string)null), ("Digger", PropPosition.Vehicle, PropType.None, Expression.Silly, "DiggerEngine") },
+            ["Farm"] = new[] { ("Tractor", PropPosition.Vehicle, PropType.None, Expression.Happy, "TractorEngine") },
+            ["Farmhouse"] = new[] { ("StrawHat", PropPosition.Head, PropType.None, Expression.Happy, (string)null) },
+            ["Orchard"] = new[] { ("Apple", PropPosition.RightHand, PropType.None, Expression.Silly, (string)null) },
+            ["Sandcastle"] = new[] { ("Bucket", PropPosition.LeftHand, PropType.None, Expression.Happy, (string)null) },
+            ["Hut"] = new[] { ("Surfboard", PropPosition.RightHand, PropType.None, Expression.Excited, (string)null) },
+            ["MusicShop"] = new[] { ("Guitar", PropPosition.LeftHand, PropType.None, Expression.Silly, (string)null) },
+            ["PopUpShop"] = new[] { ("IceCream", PropPosition.RightHand, PropType.None, Expression.Happy, (string)null) },
+        };
+
+        /// <summary>Gives a payload the props of its kind, kept in a hidden container.</summary>
+        public static void AddProps(GameObject payload)
+        {
+            var list = payload.GetComponent<TilePayload>().Props;
+            if (!s_Props.TryGetValue(payload.name, out var props)) return;
+            var container = Inactive(Obj("Props", payload.transform)).transform;
+            foreach (var (name, position, type, face, engine) in props)
+                list.Add(Prop(name, container, position, type, face, engine == null ? null : Clip(engine, 2f)));
+        }
+
         public static List<Prop> Boats(Transform parent)
         {
             var boats = Inactive(Obj("Boats", parent)).transform;

@@ -20,7 +20,7 @@ namespace Host
         {
             [TileBaseType.Grass] = new[] { "School", "FireStation", "Castle", "FerrisWheel", "Carousel", "Stadium", "CandyStore", "PartyHouse", "Airport", "FlowerBed" },
             [TileBaseType.Concrete] = new[] { "RobotFactory", "RocketLaunch", "Construction", "FartFactory", "Fireworks", "MouseHouse", "PopUpShop", "MusicShop", "RadioTower", "Billboard" },
-            [TileBaseType.Dirt] = new[] { "Farm", "Orchard", "VeggiePatch", "WindTurbine", "Cave", "Volcano", "Geyser" },
+            [TileBaseType.Dirt] = new[] { "Geyser", "Orchard", "VeggiePatch", "WindTurbine", "Cave", "Volcano", "Farm" },
             [TileBaseType.Sand] = new[] { "PalmIsland", "Sandbox", "Treasure", "Pagoda", "BalloonStand" },
         };
 

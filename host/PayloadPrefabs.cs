@@ -26,7 +26,11 @@ namespace Host
                 Add(name, Decorations(name, type));
         }
 
-        internal static void Add(string name, GameObject prefab) => Prefabs.Payloads[name] = Register("Payloads/" + name, prefab);
+        internal static void Add(string name, GameObject prefab)
+        {
+            Characters.AddProps(prefab);
+            Prefabs.Payloads[name] = Register("Payloads/" + name, prefab);
+        }
 
         internal static GameObject Payload(string name, TileBaseType type, bool decorative, bool home, Transform parent = null)
         {
