@@ -11,13 +11,16 @@ namespace Host
         public static int Main(string[] args)
         {
             string scene = null, file = null;
+            int? seed = null;
             Script.RealTime = true;
             for (int i = 0; i < args.Length; i++)
             {
                 if (args[i] == "--scene" && i + 1 < args.Length) scene = args[++i];
                 else if (args[i] == "--fast") Script.RealTime = false;
+                else if (args[i] == "--seed" && i + 1 < args.Length) seed = int.Parse(args[++i]);
                 else file = args[i];
             }
+            if (seed is int s) UnityEngine.Random.InitState(s);
             Start(scene);
             TextReader input = file != null ? new StreamReader(file) : Console.In;
             string line;

@@ -12,13 +12,18 @@ namespace Host
 {
     public static class Scenes
     {
-        public const int Logo = 0, Town = 1, Promo = 2;
+        public const int Logo = 0, Town = 1, Promo = 2, Playpen = 3, SubmerserPlaypen = 4;
 
         public static void Register()
         {
             Engine.RegisterScene(Logo, "Logo", BuildLogo);
             Engine.RegisterScene(Town, "Town", BuildTown);
             Engine.RegisterScene(Promo, "Promo", BuildPromo);
+            Engine.RegisterScene(Playpen, "Playpen", Host.Playpen.Build);
+            Engine.RegisterScene(SubmerserPlaypen, "SubmerserPlaypen", Host.Playpen.BuildSubmerser);
+            var content = ScriptableObject.CreateInstance<global::Town.ContentInfo>();
+            content.TagManager.Layers = new[] { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "", "Tiles", "Characters", "Props" };
+            Resources.Register("Town/ContentInfo", content);
             SceneNavigator.BuildIndexes["town"] = Town;
             SceneNavigator.BuildIndexes["promo"] = Promo;
             var platform = Engine.MakePrefab(new GameObject("AndroidSettings", typeof(WellaNia.ProductInfo)));

@@ -7,13 +7,14 @@ using System.Text;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
+using GameLayers = Town.LayerMask;
 
 namespace Host
 {
     public static class Script
     {
         public const string Help =
-            "wait S | click PATH | type PATH TEXT | tap X Y | drag X1 Y1 X2 Y2 S | press X Y S | mouse PATH | key K S | dump [PATH [DEPTH]]";
+            "wait S | click PATH | type PATH TEXT | tap X Y | drag X1 Y1 X2 Y2 S | press X Y S | mouse PATH | key K S | dump [PATH [DEPTH]] | call PATH METHOD | layer NAME|NUMBER";
 
         /// <summary>Frames last their 1/60 s of real time, as in the game (the start's default; tests run them at once).</summary>
         public static bool RealTime;
@@ -55,6 +56,8 @@ namespace Host
                 case "mouse": Mouse(rest); break;
                 case "key": Key(words[1], F(words[2])); break;
                 case "dump": Dump(words.Length > 1 ? words[1] : "", words.Length > 2 ? int.Parse(words[2]) : int.MaxValue); break;
+                case "call": Call(words[1], words[2]); break;
+                case "layer": Layer(rest); break;
                 default: Console.Out.WriteLine($"unknown command '{words[0]}': {Help}"); break;
             }
         }
@@ -130,6 +133,31 @@ namespace Host
         {
             var go = Need(path);
             if (go != null) Touch(go.transform.position, go.transform.position, 0f);
+        }
+
+        /// <summary>Calls a public method without arguments on the object's scripts, as an inspector
+        /// button would.</summary>
+        static void Call(string path, string method)
+        {
+            var go = Need(path);
+            if (go == null) return;
+            foreach (var script in go.GetComponents<MonoBehaviour>())
+            {
+                var m = script.GetType().GetMethod(method, System.Type.EmptyTypes);
+                if (m == null) continue;
+                try { m.Invoke(script, null); }
+                catch (System.Reflection.TargetInvocationException e) { Debug.LogException(e.InnerException); }
+                Frame();
+                return;
+            }
+            Console.Out.WriteLine($"{path} has no public method {method}");
+        }
+
+        /// <summary>Prints what the game's layer names answer for a layer name or number.</summary>
+        static void Layer(string arg)
+        {
+            if (int.TryParse(arg, out int number)) Console.Out.WriteLine($"layer {number} is \"{GameLayers.LayerToName(number)}\"");
+            else Console.Out.WriteLine($"layer \"{arg}\" is {GameLayers.NameToLayer(arg)}, mask {GameLayers.GetMask(arg)}");
         }
 
         static void Key(string key, float seconds)
