@@ -260,22 +260,19 @@ namespace Tests
             Assert.Contains(inland, n => new[] { "Payloads/Playground", "Payloads/FlowerBed", "Payloads/Carousel" }.Contains(n));
             Assert.Null(payloads.GetPayload(TileAt(0, 0), Grids.TileGrid));
 
-            var dirt = Dispensed("Dirt");
-            Down(0.55f, 3.3f);
-            MoveTo(3f, Row1, 1.5f);
-            Run("wait 0.3");
-            Up();
-            Run("wait 2");
-            Assert.Same(dirt, TileAt(3, 1));
-            Assert.Contains(dirt.Payload.name, new[] { "Farmhouse(Clone)", "Silo(Clone)", "Farm(Clone)", "Orchard(Clone)" });
-            var beside = Dispensed("Dirt");
-            Down(0.55f, 3.3f);
-            MoveTo(4f, Row1, 1.5f);
-            Run("wait 0.3");
-            Up();
-            Run("wait 2");
-            Assert.Same(beside, TileAt(4, 1));
-            Assert.Contains(beside.Payload.name, new[] { "Carrots(Clone)", "Cabbages(Clone)" });
+            Tile DropDirt(float x)
+            {
+                var tile = Dispensed("Dirt");
+                Down(0.55f, 3.3f);
+                MoveTo(x, Row1, 1.5f);
+                Run("wait 0.3");
+                Up();
+                Run("wait 2");
+                Assert.Same(tile, TileAt((int)x, 1));
+                return tile;
+            }
+            Assert.Contains(DropDirt(3f).Payload.name, new[] { "Farmhouse(Clone)", "Silo(Clone)", "Farm(Clone)", "Orchard(Clone)" });
+            Assert.Contains(DropDirt(4f).Payload.name, new[] { "Carrots(Clone)", "Cabbages(Clone)" });
         }
 
         [Fact]
