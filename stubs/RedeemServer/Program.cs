@@ -36,15 +36,23 @@ namespace RedeemServer
                 HttpListenerContext context;
                 try { context = await listener.GetContextAsync(); }
                 catch (Exception) { return; }
-                string body = await new StreamReader(context.Request.InputStream, Encoding.UTF8).ReadToEndAsync();
-                var (status, code, msg) = Answer(context.Request.Url.AbsolutePath, body);
-                Console.WriteLine($"{context.Request.HttpMethod} {context.Request.Url.AbsolutePath} {body} -> {code} {msg}");
-                byte[] reply = Encoding.UTF8.GetBytes(JsonSerializer.Serialize(new { code, msg },
-                    new JsonSerializerOptions { Encoder = System.Text.Encodings.Web.JavaScriptEncoder.UnsafeRelaxedJsonEscaping }));
-                context.Response.StatusCode = status;
-                context.Response.ContentType = "application/json; charset=utf-8";
-                await context.Response.OutputStream.WriteAsync(reply);
-                context.Response.Close();
+                try
+                {
+                    string body = await new StreamReader(context.Request.InputStream, Encoding.UTF8).ReadToEndAsync();
+                    var (status, code, msg) = Answer(context.Request.Url.AbsolutePath, body);
+                    Console.WriteLine($"{context.Request.HttpMethod} {context.Request.Url.AbsolutePath} {body} -> {code} {msg}");
+                    byte[] reply = Encoding.UTF8.GetBytes(JsonSerializer.Serialize(new { code, msg },
+                        new JsonSerializerOptions { Encoder = System.Text.Encodings.Web.JavaScriptEncoder.UnsafeRelaxedJsonEscaping }));
+                    context.Response.StatusCode = status;
+                    context.Response.ContentType = "application/json; charset=utf-8";
+                    await context.Response.OutputStream.WriteAsync(reply);
+                    context.Response.Close();
+                }
+                catch (Exception e)
+                {
+                    // a client that went away before its answer stops only its own request
+                    Console.WriteLine($"request dropped: {e.Message}");
+                }
             }
         }
 
