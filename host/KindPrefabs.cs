@@ -47,8 +47,6 @@ namespace Host
             return clips;
         }
 
-        static GameObject Empty(string name, Transform parent, Vector3 position = default) => Obj(name, parent, position);
-
         static MeshAnimation Animation(string name, int frames, float fps = 8f)
         {
             var animation = ScriptableObject.CreateInstance<MeshAnimation>();
@@ -76,13 +74,6 @@ namespace Host
             return ps;
         }
 
-        static GameObject Body(GameObject payload, float width = 0.9f, float height = 0.9f)
-        {
-            var body = Visual("Body", payload.transform, width, height, new Vector3(0, height / 2f, 0));
-            body.AddComponent<Bouncer>().StartHidden = false;
-            return body;
-        }
-
         /// <summary>A building of one kind: its activation, what the activation drives, and a body.</summary>
         static GameObject Kind(string name, TileBaseType world)
         {
@@ -92,10 +83,10 @@ namespace Host
             {
                 case "School":
                     go.AddComponent<SchoolActivation>();
-                    var bell = Empty("Bell", t, new Vector3(0, 0.9f, -0.1f));
+                    var bell = Obj("Bell", t, new Vector3(0, 0.9f, -0.1f));
                     Set(bell.AddComponent<Bell>(), "m_Bell", Clip("Ding", 0.3f));
                     Visual("BellContainer", bell.transform, 0.3f, 0.3f);
-                    Empty("Target", bell.transform, new Vector3(0, 0.3f, 0));
+                    Obj("Target", bell.transform, new Vector3(0, 0.3f, 0));
                     break;
                 case "FireStation":
                     go.AddComponent<SirenActivation>();
@@ -106,19 +97,19 @@ namespace Host
                     break;
                 case "Castle":
                     go.AddComponent<CastleActivation>();
-                    var castle = Empty("Castle", t).AddComponent<Castle>();
+                    var castle = Obj("Castle", t).AddComponent<Castle>();
                     castle.PopupSound = Clip("DragonPop");
                     castle.FireSound = Clip("DragonFire");
                     var dragon = Visual("Dragon", castle.transform, 0.5f, 0.5f, new Vector3(0, -0.2f, 0.1f));
                     dragon.transform.localScale = Vector3.one * 0.1f;
                     Particles("FireParticles", dragon.transform, 0.6f);
                     Particles("SmokeParticles", dragon.transform, 0.4f);
-                    Empty("Target", castle.transform, new Vector3(0, 0.35f, 0));
+                    Obj("Target", castle.transform, new Vector3(0, 0.35f, 0));
                     Visual("Walls", castle.transform, 0.9f, 0.9f, new Vector3(0, 0.45f, 0)).AddComponent<MeshCollider2D>();
                     break;
                 case "FerrisWheel":
                     go.AddComponent<FerrisWheelActivation>();
-                    var ferris = Empty("FerrisWheel", t, new Vector3(0, 0.6f, 0)).AddComponent<FerrisWheel>();
+                    var ferris = Obj("FerrisWheel", t, new Vector3(0, 0.6f, 0)).AddComponent<FerrisWheel>();
                     var wheel = Visual("Wheel", ferris.transform, 0.8f, 0.8f);
                     for (int i = 0; i < 4; i++)
                         Visual("Basket" + i, wheel.transform, 0.15f, 0.15f, Quaternion.Euler(0, 0, 90 * i) * new Vector3(0.4f, 0, 0)).AddComponent<Basket>();
@@ -126,20 +117,20 @@ namespace Host
                     break;
                 case "Carousel":
                     go.AddComponent<CarouselActivation>();
-                    var carousel = Empty("Carousel", t).AddComponent<Carousel>();
+                    var carousel = Obj("Carousel", t).AddComponent<Carousel>();
                     Visual("Horse", carousel.transform, 0.3f, 0.3f, new Vector3(0, 0.4f, -0.1f));
                     Animator(Visual("Lights", carousel.transform, 0.9f, 0.2f, new Vector3(0, 0.8f, 0)), 2, true);
                     break;
                 case "Stadium":
                     go.AddComponent<StadiumActivation>();
-                    var stadium = Empty("Ball", t, new Vector3(0, 0.5f, -0.1f)).AddComponent<StadiumBall>();
+                    var stadium = Obj("Ball", t, new Vector3(0, 0.5f, -0.1f)).AddComponent<StadiumBall>();
                     stadium.Balls = new List<SportsBall>();
                     foreach (var ball in new[] { "Soccer", "Basketball", "Tennis" })
                         stadium.Balls.Add(new SportsBall { Transform = Visual(ball, stadium.transform, 0.2f, 0.2f).transform, Sound = Clip(ball + "Bounce", 0.4f) });
                     break;
                 case "CandyStore":
                     go.AddComponent<CandyStoreActivation>();
-                    var stacks = Empty("Stacks", t, new Vector3(0, 0.9f, 0)).AddComponent<SmokeStacksController>();
+                    var stacks = Obj("Stacks", t, new Vector3(0, 0.9f, 0)).AddComponent<SmokeStacksController>();
                     for (int i = 0; i < 2; i++)
                     {
                         var stack = Visual("Stack" + (i + 1), stacks.transform, 0.1f, 0.3f, new Vector3(-0.2f + 0.4f * i, 0, 0));
@@ -161,7 +152,7 @@ namespace Host
                     break;
                 case "Airport":
                     go.AddComponent<PlaneActivation>();
-                    var pool = Empty("Planes", t, new Vector3(0, 0.7f, -0.1f)).AddComponent<PlanePool>();
+                    var pool = Obj("Planes", t, new Vector3(0, 0.7f, -0.1f)).AddComponent<PlanePool>();
                     foreach (var (plane, orientation) in new[] { ("PlaneRight", Plane.FlightOrientation.Right), ("PlaneLeft", Plane.FlightOrientation.Left) })
                     {
                         var p = Visual(plane, pool.transform, 0.5f, 0.2f);
@@ -185,30 +176,30 @@ namespace Host
                         Set(f, "m_GrowTime", 1f);
                         Animator(Visual("Bloom", flower.transform, 0.3f, 0.3f, new Vector3(0, 0.3f, -0.05f)), 3);
                     }
-                    var bee = Empty("Bee", t, new Vector3(0, 1f, -0.2f)).AddComponent<Bee>();
+                    var bee = Obj("Bee", t, new Vector3(0, 1f, -0.2f)).AddComponent<Bee>();
                     bee.BeeFrame1 = Visual("BeeWingsUp", bee.transform, 0.1f, 0.1f);
                     bee.BeeFrame2 = Visual("BeeWingsDown", bee.transform, 0.1f, 0.1f);
                     break;
                 case "RobotFactory":
                     go.AddComponent<RobotFactoryActivation>();
-                    Body(go);
-                    var head = Empty("Head", t, new Vector3(0, 1f, -0.1f)).AddComponent<RobotFactoryHeadController>();
-                    var antenna = Empty("Antenna", head.transform, new Vector3(0, 0.3f, 0)).AddComponent<RobotHeadAntenna>();
+                    PayloadPrefabs.Body(go);
+                    var head = Obj("Head", t, new Vector3(0, 1f, -0.1f)).AddComponent<RobotFactoryHeadController>();
+                    var antenna = Obj("Antenna", head.transform, new Vector3(0, 0.3f, 0)).AddComponent<RobotHeadAntenna>();
                     Set(antenna, "m_Wire", Visual("Wire", antenna.transform, 0.05f, 0.2f).transform);
-                    var ears = Empty("Ears", head.transform).AddComponent<RobotHeadEars>();
+                    var ears = Obj("Ears", head.transform).AddComponent<RobotHeadEars>();
                     Set(ears, "m_LeftEar", Visual("LeftEar", ears.transform, 0.1f, 0.1f).transform);
                     Set(ears, "m_RightEar", Visual("RightEar", ears.transform, 0.1f, 0.1f).transform);
-                    var face = Empty("Face", head.transform).AddComponent<RobotHeadFace>();
+                    var face = Obj("Face", head.transform).AddComponent<RobotHeadFace>();
                     Set(face, "m_Sleeping", Visual("Sleeping", face.transform, 0.3f, 0.2f));
                     Set(face, "m_Awake", Inactive(Visual("Awake", face.transform, 0.3f, 0.2f)));
-                    var robotEye = Empty("Eye", head.transform, new Vector3(0, 0.05f, -0.05f));
+                    var robotEye = Obj("Eye", head.transform, new Vector3(0, 0.05f, -0.05f));
                     robotEye.AddComponent<EyeTouchObserver>();
                     var eye = robotEye.AddComponent<RobotHeadEye>();
                     Set(eye, "m_ScleraStencil", Visual("Sclera", robotEye.transform, 0.15f, 0.15f).transform);
                     Set(eye, "m_Pupil", Visual("Pupil", robotEye.transform, 0.05f, 0.05f, new Vector3(0, 0, -0.01f)).transform);
                     break;
                 case "RocketLaunch":
-                    var pad = Empty("Pad", t, new Vector3(0, 0.3f, -0.1f)).transform;
+                    var pad = Obj("Pad", t, new Vector3(0, 0.3f, -0.1f)).transform;
                     go.AddComponent<RocketActivation>().SpawnPosition = pad;
                     var rocket = Visual("Rocket", t, 0.2f, 0.5f, new Vector3(0, 0.3f, -0.1f));
                     var r = rocket.AddComponent<Rocket>();
@@ -227,7 +218,7 @@ namespace Host
                 case "FartFactory":
                     var chimneys = new[] { Visual("Chimney1", t, 0.2f, 0.4f, new Vector3(-0.2f, 0.9f, 0)).transform, Visual("Chimney2", t, 0.2f, 0.4f, new Vector3(0.2f, 0.9f, 0)).transform };
                     Set(go.AddComponent<FartFactoryActivation>(), "m_TransformsToJump", chimneys);
-                    Body(go);
+                    PayloadPrefabs.Body(go);
                     break;
                 case "Fireworks":
                     go.AddComponent<FireworkActivation>();
@@ -244,23 +235,23 @@ namespace Host
                     break;
                 case "MouseHouse":
                     go.AddComponent<MouseEarsActivation>();
-                    Body(go);
-                    var mouseEars = Empty("Ears", t, new Vector3(0, 1f, 0)).AddComponent<MouseEars>();
+                    PayloadPrefabs.Body(go);
+                    var mouseEars = Obj("Ears", t, new Vector3(0, 1f, 0)).AddComponent<MouseEars>();
                     Set(mouseEars, "m_LeftEar", Visual("LeftEar", mouseEars.transform, 0.3f, 0.3f, new Vector3(-0.3f, 0, 0)).transform);
                     Set(mouseEars, "m_RightEar", Visual("RightEar", mouseEars.transform, 0.3f, 0.3f, new Vector3(0.3f, 0, 0)).transform);
                     break;
                 case "PopUpShop":
                     go.AddComponent<PopUpCharacterActivation>();
-                    Body(go);
-                    var popUp = Empty("PopUp", t).AddComponent<PopUpCharacter>();
+                    PayloadPrefabs.Body(go);
+                    var popUp = Obj("PopUp", t).AddComponent<PopUpCharacter>();
                     Set(popUp, "m_Character", Visual("Clerk", popUp.transform, 0.3f, 0.4f, new Vector3(0, 0.4f, 0.05f)).transform);
-                    Set(popUp, "m_Target", Empty("Target", popUp.transform, new Vector3(0, 1f, 0.05f)).transform);
+                    Set(popUp, "m_Target", Obj("Target", popUp.transform, new Vector3(0, 1f, 0.05f)).transform);
                     break;
                 case "MusicShop":
                     var notes = go.AddComponent<AudioArrayActivation>();
                     Set(notes, "m_TappedAudioClips", new[] { Clip("Do"), Clip("Re"), Clip("Mi") });
                     Set(notes, "m_CycleType", AudioArrayActivation.CycleType.Incremental);
-                    Body(go);
+                    PayloadPrefabs.Body(go);
                     break;
                 case "RadioTower":
                     var radio = go.AddComponent<LoopedAudioActivation>();
@@ -269,29 +260,29 @@ namespace Host
                     radio.VolumeResponse = 0.1f;
                     radio.VolumeDamping = 0.95f;
                     radio.PitchRange = 0.2f;
-                    Body(go, 0.3f, 1.2f);
+                    PayloadPrefabs.Body(go, 0.3f, 1.2f);
                     break;
                 case "Billboard":
                     Set(go.AddComponent<IncrementAnimatorFrameActivation>(), "m_Animator", Animator(Visual("Sign", t, 0.8f, 0.5f, new Vector3(0, 0.7f, 0)), 4));
                     break;
                 case "Farm":
                     go.AddComponent<FarmActivation>();
-                    var barn = Empty("Barn", t).AddComponent<Barn>();
+                    var barn = Obj("Barn", t).AddComponent<Barn>();
                     Animator(Visual("Doors", barn.transform, 0.5f, 0.5f, new Vector3(0, 0.3f, -0.05f)), 2);
                     foreach (var animal in new[] { "Animal3Sheep", "Animal1Cow", "Animal2Pig" })
                     {
-                        var a = Empty(animal, barn.transform, new Vector3(0, 0.2f, -0.1f)).AddComponent<BarnAnimal>();
+                        var a = Obj(animal, barn.transform, new Vector3(0, 0.2f, -0.1f)).AddComponent<BarnAnimal>();
                         Set(a, "m_AnimalSound", Clip(animal.Substring(7) + "Call"));
                         Visual("Mesh", a.transform, 0.3f, 0.3f);
                     }
                     break;
                 case "Orchard":
                     go.AddComponent<FruitActivation>();
-                    var floor = Empty("Floor", t, new Vector3(0, 0.1f, 0)).transform;
+                    var floor = Obj("Floor", t, new Vector3(0, 0.1f, 0)).transform;
                     Visual("Tree", t, 0.8f, 1f, new Vector3(0, 0.5f, 0.05f));
                     for (int i = 0; i < 3; i++)
                     {
-                        var fruit = Empty("Apple" + (i + 1), t, new Vector3(-0.25f + 0.25f * i, 0.8f, 0)).AddComponent<Fruit>();
+                        var fruit = Obj("Apple" + (i + 1), t, new Vector3(-0.25f + 0.25f * i, 0.8f, 0)).AddComponent<Fruit>();
                         Set(fruit, "m_Floor", floor);
                         fruit.ShowSounds = new List<AudioClip> { Clip("FruitPop", 0.3f) };
                         Visual("Mesh", fruit.transform, 0.1f, 0.1f);
@@ -301,7 +292,7 @@ namespace Host
                     Set(go.AddComponent<VeggieActivation>(), "m_TappedBounceStrength", 0.05f);
                     for (int i = 0; i < 2; i++)
                     {
-                        var veggieGo = Empty("Pumpkin" + (i + 1), t, new Vector3(-0.25f + 0.5f * i, 0.1f, 0));
+                        var veggieGo = Obj("Pumpkin" + (i + 1), t, new Vector3(-0.25f + 0.5f * i, 0.1f, 0));
                         veggieGo.AddComponent<Bouncer>().StartHidden = false;
                         var veggie = veggieGo.AddComponent<Veggie>();
                         veggie.SproutSounds = new List<AudioClip> { Clip("Sprout") };
@@ -309,7 +300,7 @@ namespace Host
                         veggie.GrowSound = Clip("VeggieGrow");
                         veggie.SplatSound = Clip("Splat");
                         Set(veggie, "m_GrowTime", 1f);
-                        var container = Empty("Container", veggieGo.transform).transform;
+                        var container = Obj("Container", veggieGo.transform).transform;
                         Visual("Veggie", container, 0.3f, 0.3f);
                         Animator(Visual("Stem", container, 0.1f, 0.3f, new Vector3(0, 0.15f, 0)), 3);
                         Particles("Splatter", veggieGo.transform, 0.4f, 0.3f);
@@ -322,11 +313,11 @@ namespace Host
                     break;
                 case "Cave":
                     go.AddComponent<CaveActivation>();
-                    Body(go);
+                    PayloadPrefabs.Body(go);
                     CaveEye slave = null;
                     foreach (var side in new[] { "Right", "Left" })
                     {
-                        var eyeGo = Empty("Eye" + side, t, new Vector3(side == "Left" ? -0.15f : 0.15f, 0.5f, -0.1f));
+                        var eyeGo = Obj("Eye" + side, t, new Vector3(side == "Left" ? -0.15f : 0.15f, 0.5f, -0.1f));
                         Set(eyeGo.AddComponent<EyeTouchObserver>(), "m_Priority", 1000);
                         var caveEye = eyeGo.AddComponent<CaveEye>();
                         Set(caveEye, "m_ScleraStencil", Visual("Sclera", eyeGo.transform, 0.1f, 0.1f).transform);
@@ -337,7 +328,7 @@ namespace Host
                     break;
                 case "Volcano":
                     go.AddComponent<VolcanoSmokeActivation>();
-                    Body(go);
+                    PayloadPrefabs.Body(go);
                     var smoke = Particles("Smoke", t, 2f, 2f, new Vector3(0, 1f, 0));
                     smoke.gameObject.AddComponent<VolcanoSmoke>();
                     smoke.gameObject.AddComponent<ParticlePlaybackSpeed>();
@@ -353,7 +344,7 @@ namespace Host
                     break;
                 case "PalmIsland":
                     go.AddComponent<PalmIslandActivation>();
-                    var island = Empty("Island", t).AddComponent<PalmIsland>();
+                    var island = Obj("Island", t).AddComponent<PalmIsland>();
                     Set(island, "m_PalmTransforms", new[] { Visual("Palm1", island.transform, 0.2f, 0.8f, new Vector3(-0.2f, 0.4f, 0)).transform, Visual("Palm2", island.transform, 0.2f, 0.8f, new Vector3(0.2f, 0.4f, 0)).transform });
                     island.PalmSounds = new List<AudioClip> { Clip("Rustle", 0.6f) };
                     break;
@@ -369,17 +360,17 @@ namespace Host
                     break;
                 case "Treasure":
                     go.AddComponent<RainbowTreasureActivation>();
-                    var chest = Empty("Chest", t, new Vector3(0, 0.2f, 0)).AddComponent<TreasureChest>();
+                    var chest = Obj("Chest", t, new Vector3(0, 0.2f, 0)).AddComponent<TreasureChest>();
                     chest.OpenSound = Clip("ChestOpen");
                     chest.CloseSound = Clip("ChestClose");
                     Set(chest, "m_Opened", Visual("Opened", chest.transform, 0.4f, 0.3f));
                     Set(chest, "m_Closed", Visual("Closed", chest.transform, 0.4f, 0.3f));
-                    var rainbow = Empty("Rainbow", chest.transform, new Vector3(0, 0.3f, 0.05f)).transform;
+                    var rainbow = Obj("Rainbow", chest.transform, new Vector3(0, 0.3f, 0.05f)).transform;
                     var containers = new Transform[2];
                     var bands = new Transform[2];
                     for (int i = 0; i < 2; i++)
                     {
-                        containers[i] = Empty("BandContainer" + (i + 1), rainbow).transform;
+                        containers[i] = Obj("BandContainer" + (i + 1), rainbow).transform;
                         bands[i] = Visual("Band" + (i + 1), containers[i], 0.6f - 0.2f * i, 0.1f).transform;
                         bands[i].gameObject.AddComponent<RainbowColorSetter>();
                     }
@@ -390,7 +381,7 @@ namespace Host
                     break;
                 case "Pagoda":
                     go.AddComponent<LayeredHopActivation>();
-                    var hop = Empty("Layers", t).AddComponent<LayersToHop>();
+                    var hop = Obj("Layers", t).AddComponent<LayersToHop>();
                     var layers = new Transform[3];
                     for (int i = 0; i < 3; i++) layers[i] = Visual("Roof" + (i + 1), hop.transform, 0.8f - 0.2f * i, 0.2f, new Vector3(0, 0.2f + 0.25f * i, 0)).transform;
                     Set(hop, "m_Layers", layers);
@@ -399,7 +390,7 @@ namespace Host
                     break;
                 case "BalloonStand":
                     go.AddComponent<BalloonActivation>();
-                    var balloon = Empty("Balloon", t, new Vector3(0, 0.6f, 0)).AddComponent<Balloon>();
+                    var balloon = Obj("Balloon", t, new Vector3(0, 0.6f, 0)).AddComponent<Balloon>();
                     balloon.InflateSounds1 = new List<AudioClip>(Clips("Inflate", 2));
                     balloon.InflateSounds2 = new List<AudioClip>(Clips("InflateMore", 2));
                     balloon.PopSounds = new List<AudioClip>(Clips("Pop", 2));
@@ -408,7 +399,7 @@ namespace Host
                     Visual("Tail", balloon.transform, 0.05f, 0.3f, new Vector3(0, -0.35f, 0));
                     break;
             }
-            if (t.Find("Body") == null && name != "Orchard" && name != "WindTurbine") Body(go).transform.localPosition += new Vector3(0, 0, 0.1f);
+            if (t.Find("Body") == null && name != "Orchard" && name != "WindTurbine") PayloadPrefabs.Body(go).transform.localPosition += new Vector3(0, 0, 0.1f);
             go.AddComponent<BounceActivation>();
             return go;
         }

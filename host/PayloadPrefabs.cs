@@ -51,9 +51,16 @@ namespace Host
             Set(audio, "m_PlacedAudioClip", Clip(name + "Placed"));
             Set(audio, "m_TappedAudioClip", Clip(name + "Tapped"));
             go.AddComponent<BounceActivation>();
-            var body = Visual("Body", go.transform, 0.9f, 0.9f, new Vector3(0, 0.45f, 0));
-            body.AddComponent<Bouncer>().StartHidden = false;
+            Body(go);
             return go;
+        }
+
+        /// <summary>A payload's body: a blank block standing on the tile, that bounces.</summary>
+        internal static GameObject Body(GameObject payload, float width = 0.9f, float height = 0.9f)
+        {
+            var body = Visual("Body", payload.transform, width, height, new Vector3(0, height / 2f, 0));
+            body.AddComponent<Bouncer>().StartHidden = false;
+            return body;
         }
 
         /// <summary>Decorations: a collection of small pieces that grow in one after another.</summary>

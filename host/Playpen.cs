@@ -43,32 +43,20 @@ namespace Host
             Camera("MainCamera", new Vector3(0, 0, -10), 5f);
             _ = TouchDispatcher.Instance;
             var block = Obj("Block", null, typeof(Submerser));
-            foreach (var (field, value) in new[] { ("m_AppearBuoyancy", 0.01f), ("m_AppearDrag", 0.15f), ("m_DropHeight", 0.5f), ("m_FloatBuoyancy", 0.025f), ("m_FloatDamping", 0.1f) })
-                Set(block.GetComponent<Submerser>(), field, value);
-            Set(block.GetComponent<Submerser>(), "m_ContentTintSteps", 7);
+            Prefabs.Float(block.GetComponent<Submerser>());
             var body = Obj("Body", block.transform).transform;
             var content = Obj("Content", body, typeof(SubmersibleContentExample)).GetComponent<SubmersibleContentExample>();
             Set(content, "m_TopColor", new Color(0.5f, 0.8f, 0.3f));
             Set(content, "m_FrontColor", new Color(0.4f, 0.3f, 0.2f));
             Set(content, "m_TopRenderer", Visual("Top", content.transform, 2f, 2f).GetComponent<MeshRenderer>());
             Set(content, "m_FrontRenderer", Visual("Side", content.transform, 2f, 0.5f, new Vector3(0, -1.2f, 0)).GetComponent<MeshRenderer>());
-            var submersible = Obj("Submersible", body, typeof(Submersible)).GetComponent<Submersible>();
-            Set(submersible, "m_Transform", body);
-            Set(submersible, "m_Content", content);
-            Set(submersible, "m_SubmersedFront", Shape("Front", body, new Vector3(0, -1f, 0)));
-            Set(submersible, "m_SubmersedTop", Shape("SubmersedTop", body, Vector3.zero));
-            Set(submersible, "m_SubmersedStencil", Obj("Stencil", body, typeof(SubmersedStencil)).GetComponent<SubmersedStencil>());
-            Set(submersible, "m_MinElevation", -1f);
-            Set(submersible, "m_Thickness", 0.25f);
+            Prefabs.Submersible(body, content, Shape("Front", body, new Vector3(0, -1f, 0)), Shape("SubmersedTop", body, Vector3.zero));
             Set(Obj("Controller", null, typeof(SubmerserTestController)).GetComponent<SubmerserTestController>(), "m_Submerser", block.GetComponent<Submerser>());
         }
 
         static SubmersedShape Shape(string name, Transform parent, Vector3 position)
         {
-            var shape = Visual(name, parent, 2f, 0.5f, position).AddComponent<SubmersedShape>();
-            Set(shape, "m_WaterColor", new Color(0.298f, 0.682f, 0.902f));
-            Set(shape, "m_SubmersedColor", new Color(0.278f, 0.639f, 0.843f));
-            Set(shape, "m_MinScale", 0.8f);
+            var shape = Prefabs.Shape(name, parent, position, 2f, 0.5f);
             var rippler = shape.gameObject.AddComponent<SubmersedShapeRippler>();
             Set(rippler, "m_Speed", 0.02f);
             Set(rippler, "m_Materials", new[] { shape.GetComponent<MeshRenderer>().sharedMaterial });

@@ -80,9 +80,7 @@ namespace Host
             root.GetComponent<Movable>().m_Gravity = 0.6f;
             var area = root.GetComponent<SagoTouch.TouchArea>();
             area.Bounds = new Rect(-0.5f, -0.5f, 1f, 1f);
-            foreach (var (field, value) in new[] { ("m_AppearBuoyancy", 0.01f), ("m_AppearDrag", 0.15f), ("m_DropHeight", 0.5f), ("m_FloatBuoyancy", 0.025f), ("m_FloatDamping", 0.1f) })
-                Set(root.GetComponent<Submerser>(), field, value);
-            Set(root.GetComponent<Submerser>(), "m_ContentTintSteps", 7);
+            Float(root.GetComponent<Submerser>());
 
             var outer = Obj("Outer", root.transform).transform;
             var inner = Obj("Inner", outer).transform;
@@ -98,17 +96,7 @@ namespace Host
             var griddable = root.GetComponent<Griddable>();
             griddable.Depresser = depresser;
             tile.PayloadContainer = Obj("PayloadContainer", depresser, new Vector3(0, 0.3f, -0.1f)).transform;
-            var front = Shape("Front", body, new Vector3(0, -0.4f, 0));
-            var top = Shape("SubmersedTop", body, Vector3.zero);
-            var stencil = Obj("Stencil", body, typeof(SubmersedStencil)).GetComponent<SubmersedStencil>();
-            var submersible = Obj("Submersible", body, typeof(Submersible)).GetComponent<Submersible>();
-            Set(submersible, "m_Transform", body);
-            Set(submersible, "m_Content", content.GetComponent<SubmersibleTile>());
-            Set(submersible, "m_SubmersedFront", front);
-            Set(submersible, "m_SubmersedTop", top);
-            Set(submersible, "m_SubmersedStencil", stencil);
-            Set(submersible, "m_MinElevation", -1f);
-            Set(submersible, "m_Thickness", 0.25f);
+            Submersible(body, content.GetComponent<SubmersibleTile>(), Shape("Front", body, new Vector3(0, -0.4f, 0)), Shape("SubmersedTop", body, Vector3.zero));
             tile.SuggestionMesh = Inactive(Visual("Suggestion", inner, 0.6f, 0.6f, new Vector3(0, 0.6f, -0.2f))).transform;
             griddable.HasCorners = true;
             griddable.TopLeftCorner = Inactive(Visual("TopLeftCorner", content.transform, 0.2f, 0.2f, new Vector3(-0.5f, 0.5f, -0.05f)));
@@ -122,9 +110,31 @@ namespace Host
             return root;
         }
 
-        static SubmersedShape Shape(string name, Transform parent, Vector3 position)
+        /// <summary>How a submerser sinks and floats back up.</summary>
+        internal static void Float(Submerser submerser)
         {
-            var shape = Visual(name, parent, 1f, 0.3f, position).AddComponent<SubmersedShape>();
+            foreach (var (field, value) in new[] { ("m_AppearBuoyancy", 0.01f), ("m_AppearDrag", 0.15f), ("m_DropHeight", 0.5f), ("m_FloatBuoyancy", 0.025f), ("m_FloatDamping", 0.1f) })
+                Set(submerser, field, value);
+            Set(submerser, "m_ContentTintSteps", 7);
+        }
+
+        /// <summary>The part of a body that sinks: its content, the front and top shown under water, and a stencil.</summary>
+        internal static void Submersible(Transform body, MonoBehaviour content, SubmersedShape front, SubmersedShape top)
+        {
+            var stencil = Obj("Stencil", body, typeof(SubmersedStencil)).GetComponent<SubmersedStencil>();
+            var submersible = Obj("Submersible", body, typeof(Submersible)).GetComponent<Submersible>();
+            Set(submersible, "m_Transform", body);
+            Set(submersible, "m_Content", content);
+            Set(submersible, "m_SubmersedFront", front);
+            Set(submersible, "m_SubmersedTop", top);
+            Set(submersible, "m_SubmersedStencil", stencil);
+            Set(submersible, "m_MinElevation", -1f);
+            Set(submersible, "m_Thickness", 0.25f);
+        }
+
+        internal static SubmersedShape Shape(string name, Transform parent, Vector3 position, float width = 1f, float height = 0.3f)
+        {
+            var shape = Visual(name, parent, width, height, position).AddComponent<SubmersedShape>();
             Set(shape, "m_WaterColor", new Color(0.298f, 0.682f, 0.902f));
             Set(shape, "m_SubmersedColor", new Color(0.278f, 0.639f, 0.843f));
             Set(shape, "m_MinScale", 0.8f);
@@ -171,12 +181,12 @@ namespace Host
                     layout.Add(new GridEntry(TileBaseType.Water, null, new GridCoordinate(column, 0)));
                 var kinds = KindPrefabs.ByWorld[start.Key];
                 for (int i = 0; i < kinds.Length; i++)
-                    layout.Add(new GridEntry(start.Key, Payloads[kinds[i]], new GridCoordinate((36 + i) % 40, 3)));
+                    layout.Add(new GridEntry(start.Key, Payloads[kinds[i]], new GridCoordinate((36 + i) % TownScene.GridWidth, 3)));
                 if (KindPrefabs.AlsoShown.TryGetValue(start.Key, out var other))
                 {
                     var more = KindPrefabs.ByWorld[other];
                     for (int i = 0; i < more.Length; i++)
-                        layout.Add(new GridEntry(other, Payloads[more[i]], new GridCoordinate(40 - more.Length + i, 2)));
+                        layout.Add(new GridEntry(other, Payloads[more[i]], new GridCoordinate(TownScene.GridWidth - more.Length + i, 2)));
                 }
                 layout.Add(new GridEntry(start.Key, Payloads["Gift"], new GridCoordinate(9, 2)));
                 layouts.Add(new WorldLayout { Type = start.Key, Layout = layout });

@@ -1,5 +1,6 @@
 // The scenes, built in code from the game's real classes with their serialized fields set, as the
-// scene files would hold them: build index 0 the logo, 1 the town with the parents' area.
+// scene files would hold them: 0 the logo, 1 the town with the parents' area, 2 the promo pop-up,
+// 3 and 4 the developers' playpens.
 using GalviBex.PromoPopup;
 using SagoCore.Scenes;
 using SagoNavigation;

@@ -158,7 +158,11 @@ namespace Host
             manager.Boats = Characters.Boats(manager.transform);
             var waves = Obj("Waves", manager.transform, new Vector3(0, GridY - 0.2f, -0.5f), typeof(WaveController), typeof(WaveManager));
             waves.GetComponent<WaveManager>().WaveParent = waves.transform;
-            for (int i = 0; i < 3; i++) Visual("Wave" + i, waves.transform, 2f, 0.2f, new Vector3(-5f + 5f * i, 0, 0)).AddComponent<Wave>().Renderer = waves.transform.GetChild(i).GetComponent<MeshRenderer>();
+            for (int i = 0; i < 3; i++)
+            {
+                var wave = Visual("Wave" + i, waves.transform, 2f, 0.2f, new Vector3(-5f + 5f * i, 0, 0));
+                wave.AddComponent<Wave>().Renderer = wave.GetComponent<MeshRenderer>();
+            }
 
             var tileGrid = Obj("TileGrid", manager.transform, new Vector3(0, GridY, 0), typeof(Grid), typeof(Mover), typeof(Grabber), typeof(TouchArea)).GetComponent<Grid>();
             Area(tileGrid.gameObject, new Rect(-200f, 0f, 400f, GridHeight * 0.95f), true);

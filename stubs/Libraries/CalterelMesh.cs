@@ -1,4 +1,4 @@
-// Stand-in for the mesh animation library (also imported as SagoMesh): animations are lists of
+// Stand-in for the mesh animation library (formerly imported as SagoMesh): animations are lists of
 // mesh frames; an animator shows one frame at a time on its MeshFilter and steps through them.
 using System.Collections.Generic;
 using UnityEngine;

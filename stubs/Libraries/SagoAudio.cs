@@ -1,4 +1,4 @@
-// Stand-in for the SagoAudio library (also imported as CalterelAudio): one AudioManager that plays
+// Stand-in for the SagoAudio library (formerly imported as CalterelAudio): one AudioManager that plays
 // clips on AudioPlayers. Players keep their clip, volume, pitch and playing state; no sound is made.
 using System;
 using System.Collections;

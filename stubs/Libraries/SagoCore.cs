@@ -1,6 +1,6 @@
-// Stand-in for the SagoCore library: resource references (also imported as CalterelCore.Resources),
+// Stand-in for the SagoCore library: resource references (formerly imported as CalterelCore.Resources),
 // which load the assets that the start registers with Resources, at once or over a frame; and scene
-// references (also imported as SolsaRel.Scenes), a Guid that the start maps to a build index.
+// references (formerly imported as SolsaRel.Scenes), a Guid that the start maps to a build index.
 using System;
 using UnityEngine;
 

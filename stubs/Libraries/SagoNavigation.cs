@@ -1,4 +1,4 @@
-// Stand-in for the SagoNavigation library (also imported as CalterelNavigation): one
+// Stand-in for the SagoNavigation library (formerly imported as CalterelNavigation): one
 // SceneNavigator that leaves the current scene through a transition, unloads it, builds the next
 // one through SceneManager, and calls the scene controllers' transition methods in order.
 using System;

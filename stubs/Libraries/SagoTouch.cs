@@ -1,4 +1,4 @@
-// Stand-in for the SagoTouch library (also imported as CalterelTouch). One TouchDispatcher turns
+// Stand-in for the SagoTouch library (formerly imported as CalterelTouch). One TouchDispatcher turns
 // the host's pointer (one finger) into touches and sends each new touch first to the single-touch
 // observers by priority (lower numbers first; an observer that claims a touch and swallows stops
 // it there), then to the enabled touch areas under it, nearest the camera first, until one that

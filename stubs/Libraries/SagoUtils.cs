@@ -1,4 +1,4 @@
-// Stand-in for the SagoUtils library (also imported as CalterelUtils): keyed coroutines, math
+// Stand-in for the SagoUtils library (formerly imported as CalterelUtils): keyed coroutines, math
 // helpers, object pools, random array indexes and depth groups.
 using System;
 using System.Collections;

@@ -44,7 +44,7 @@ namespace UnityEngine
             foreach (var mb in s_Behaviours) mb.m_Destroyed = true;
             s_Objects.Clear(); s_Behaviours.Clear(); s_Coroutines.Clear(); s_Invokes.Clear();
             s_PendingDestroy.Clear(); s_Scenes.Clear();
-            s_Suspend = 0; s_PendingScene = null; s_MouseTarget = null;
+            s_PendingScene = null; s_MouseTarget = null;
             frameCount = 0; ActiveSceneIndex = -1;
             Time.time = 0f;
             Input.Reset();
@@ -107,12 +107,6 @@ namespace UnityEngine
         }
 
         // ---- the frame ----------------------------------------------------------------------
-
-        public static void Run(float seconds)
-        {
-            int frames = Math.Max(1, (int)Math.Round(seconds / FrameTime));
-            for (int i = 0; i < frames; i++) Frame();
-        }
 
         public static void Frame()
         {
@@ -252,11 +246,7 @@ namespace UnityEngine
                 if (c is MonoBehaviour mb)
                 {
                     StopCoroutines(mb, null);
-                    if (mb.m_EnabledCalled)
-                    {
-                        mb.m_EnabledCalled = false;
-                        CallMessage(mb, "OnDisable", null);
-                    }
+                    Disable(mb);
                 }
             foreach (var child in go.transform.m_Children.ToArray())
                 if (child.m_GameObject.m_ActiveSelf) DeactivateTree(child.m_GameObject);
@@ -266,11 +256,14 @@ namespace UnityEngine
         {
             if (s_Suspend > 0 || mb.gameObject == null || !mb.gameObject.activeInHierarchy) return;
             if (mb.enabled) Wake(mb);
-            else if (mb.m_EnabledCalled)
-            {
-                mb.m_EnabledCalled = false;
-                CallMessage(mb, "OnDisable", null);
-            }
+            else Disable(mb);
+        }
+
+        static void Disable(MonoBehaviour mb)
+        {
+            if (!mb.m_EnabledCalled) return;
+            mb.m_EnabledCalled = false;
+            CallMessage(mb, "OnDisable", null);
         }
 
         internal static void Destroy(Object obj)
@@ -314,11 +307,7 @@ namespace UnityEngine
             {
                 StopCoroutines(mb, null);
                 CancelInvoke(mb);
-                if (mb.m_EnabledCalled)
-                {
-                    mb.m_EnabledCalled = false;
-                    CallMessage(mb, "OnDisable", null);
-                }
+                Disable(mb);
                 if (mb.m_Awoken) CallMessage(mb, "OnDestroy", null);
                 s_Behaviours.Remove(mb);
             }
@@ -432,14 +421,14 @@ namespace UnityEngine
             co.m_WaitOp = null;
             while (!co.m_Done)
             {
-                if (co.m_Stack.Count == 0) { Finish(co); return; }
+                if (co.m_Stack.Count == 0) { StopCoroutine(co); return; }
                 var top = co.m_Stack.Peek();
                 bool moved;
                 try { moved = top.MoveNext(); }
                 catch (Exception e)
                 {
                     Debug.LogException(e);
-                    Finish(co);
+                    StopCoroutine(co);
                     return;
                 }
                 if (co.m_Done) return;
@@ -466,12 +455,6 @@ namespace UnityEngine
                         return;
                 }
             }
-        }
-
-        static void Finish(Coroutine co)
-        {
-            co.m_Done = true;
-            s_Coroutines.Remove(co);
         }
     }
 

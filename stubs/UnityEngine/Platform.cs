@@ -158,9 +158,8 @@ namespace UnityEngine
         {
             var result = (T)Activator.CreateInstance(typeof(T), true);
             using var doc = JsonDocument.Parse(json);
-            foreach (var f in typeof(T).GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+            foreach (var f in SerializedFields(typeof(T)))
             {
-                if (f.IsNotSerialized || !(f.IsPublic || f.GetCustomAttribute<SerializeField>() != null)) continue;
                 if (!doc.RootElement.TryGetProperty(f.Name, out var v) || v.ValueKind == JsonValueKind.Null) continue;
                 Type t = f.FieldType;
                 object value = t == typeof(string) ? (v.ValueKind == JsonValueKind.String ? v.GetString() : v.GetRawText())
@@ -191,15 +190,20 @@ namespace UnityEngine
             }
             sb.Append('{');
             bool first = true;
-            foreach (var f in value.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+            foreach (var f in SerializedFields(value.GetType()))
             {
-                if (f.IsNotSerialized || !(f.IsPublic || f.GetCustomAttribute<SerializeField>() != null)) continue;
                 if (!first) sb.Append(',');
                 first = false;
                 sb.Append('"').Append(f.Name).Append("\":");
                 Write(sb, f.GetValue(value));
             }
             sb.Append('}');
+        }
+
+        static IEnumerable<FieldInfo> SerializedFields(Type type)
+        {
+            foreach (var f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+                if (!f.IsNotSerialized && (f.IsPublic || f.GetCustomAttribute<SerializeField>() != null)) yield return f;
         }
 
         static readonly JsonSerializerOptions s_Options = new JsonSerializerOptions

@@ -64,8 +64,7 @@ namespace UnityEngine.EventSystems
             var handler = Handler<IPointerClickHandler>(target);
             if (handler == null) return false;
             if (handler is UI.Selectable s && !s.IsInteractable()) return false;
-            try { handler.OnPointerClick(new PointerEventData()); }
-            catch (Exception e) { Debug.LogException(e); }
+            Send(() => handler.OnPointerClick(new PointerEventData()));
             return true;
         }
 
@@ -74,12 +73,11 @@ namespace UnityEngine.EventSystems
         {
             var field = target != null && target.activeInHierarchy ? target.GetComponent<UI.InputField>() : null;
             if (field == null || !field.isActiveAndEnabled || !field.IsInteractable()) return false;
-            try
+            Send(() =>
             {
                 if (text.Length == 0) field.text = "";
                 for (int i = 0; i < text.Length; i++) field.text = i == 0 ? text.Substring(0, 1) : field.text + text[i];
-            }
-            catch (Exception e) { Debug.LogException(e); }
+            });
             return true;
         }
 
