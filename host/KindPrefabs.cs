@@ -24,14 +24,6 @@ namespace Host
             [TileBaseType.Sand] = new[] { "PalmIsland", "Sandbox", "Treasure", "Pagoda", "BalloonStand" },
         };
 
-        /// <summary>The open worlds show the locked worlds' kinds too, a row lower: grass shows the
-        /// dirt kinds, concrete the sand kinds.</summary>
-        public static readonly Dictionary<TileBaseType, TileBaseType> AlsoShown = new Dictionary<TileBaseType, TileBaseType>
-        {
-            [TileBaseType.Grass] = TileBaseType.Dirt,
-            [TileBaseType.Concrete] = TileBaseType.Sand,
-        };
-
         public static void Build()
         {
             foreach (var world in ByWorld)

@@ -59,7 +59,7 @@ namespace Host
         internal static GameObject Body(GameObject payload, float width = 0.9f, float height = 0.9f)
         {
             var body = Visual("Body", payload.transform, width, height, new Vector3(0, height / 2f, 0));
-            body.AddComponent<Bouncer>().StartHidden = false;
+            body.AddComponent<Bouncer>();
             return body;
         }
 

@@ -165,7 +165,7 @@ namespace Host
             var layouts = new List<WorldLayout>();
             var starts = new Dictionary<TileBaseType, (string payload, int column, int row, TileBaseType type)[]>
             {
-                [TileBaseType.Grass] = new[] { ("House", 38, 0, TileBaseType.Grass), ("Flowers", 39, 1, TileBaseType.Grass), (null, 0, 0, TileBaseType.Road), (null, 1, 0, TileBaseType.Road), ("Cottage", 2, 0, TileBaseType.Grass) },
+                [TileBaseType.Grass] = new[] { ("House", 38, 0, TileBaseType.Grass), ("Flowers", 39, 1, TileBaseType.Grass), ("Airport", 39, 2, TileBaseType.Grass), (null, 0, 0, TileBaseType.Road), (null, 1, 0, TileBaseType.Road), ("Cottage", 2, 0, TileBaseType.Grass) },
                 [TileBaseType.Concrete] = new[] { ("Shop", 39, 0, TileBaseType.Concrete), (null, 0, 0, TileBaseType.Road), ("Apartment", 1, 1, TileBaseType.Concrete) },
                 [TileBaseType.Dirt] = new[] { ("Farmhouse", 39, 0, TileBaseType.Dirt), ("Carrots", 0, 0, TileBaseType.Dirt), ("Cabbages", 1, 1, TileBaseType.Dirt) },
                 [TileBaseType.Sand] = new[] { ("Sandcastle", 39, 0, TileBaseType.Sand), ("Shells", 0, 1, TileBaseType.Sand), ("Hut", 2, 0, TileBaseType.Sand) },
@@ -182,12 +182,6 @@ namespace Host
                 var kinds = KindPrefabs.ByWorld[start.Key];
                 for (int i = 0; i < kinds.Length; i++)
                     layout.Add(new GridEntry(start.Key, Payloads[kinds[i]], new GridCoordinate((36 + i) % TownScene.GridWidth, 3)));
-                if (KindPrefabs.AlsoShown.TryGetValue(start.Key, out var other))
-                {
-                    var more = KindPrefabs.ByWorld[other];
-                    for (int i = 0; i < more.Length; i++)
-                        layout.Add(new GridEntry(other, Payloads[more[i]], new GridCoordinate(TownScene.GridWidth - more.Length + i, 2)));
-                }
                 layout.Add(new GridEntry(start.Key, Payloads["Gift"], new GridCoordinate(9, 2)));
                 layouts.Add(new WorldLayout { Type = start.Key, Layout = layout });
             }

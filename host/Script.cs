@@ -135,22 +135,22 @@ namespace Host
             if (go != null) Touch(go.transform.position, go.transform.position, 0f);
         }
 
-        /// <summary>Calls a public method without arguments on the object's scripts, as an inspector
-        /// button would.</summary>
+        /// <summary>Presses one of the inspector buttons of the developer tool BehaviourTester
+        /// (Place, TappedActivation, Deactivate); no other script has such buttons.</summary>
         static void Call(string path, string method)
         {
             var go = Need(path);
             if (go == null) return;
-            foreach (var script in go.GetComponents<MonoBehaviour>())
+            var tester = go.GetComponent<Town.BehaviourTester>();
+            var m = typeof(Town.BehaviourTester).GetMethod(method, System.Type.EmptyTypes);
+            if (tester == null || m == null || m.DeclaringType != typeof(Town.BehaviourTester))
             {
-                var m = script.GetType().GetMethod(method, System.Type.EmptyTypes);
-                if (m == null) continue;
-                try { m.Invoke(script, null); }
-                catch (System.Reflection.TargetInvocationException e) { Debug.LogException(e.InnerException); }
-                Frame();
+                Console.Out.WriteLine($"{path} has no inspector button {method} (only BehaviourTester's Place, TappedActivation and Deactivate)");
                 return;
             }
-            Console.Out.WriteLine($"{path} has no public method {method}");
+            try { m.Invoke(tester, null); }
+            catch (System.Reflection.TargetInvocationException e) { Debug.LogException(e.InnerException); }
+            Frame();
         }
 
         /// <summary>Prints what the game's layer names answer for a layer name or number.</summary>

@@ -151,8 +151,6 @@ namespace Host
             manager.Width = GridWidth;
             manager.Height = GridHeight;
             manager.Camera = s_Camera;
-            manager.ScrollBoundsLeft = Obj("ScrollBoundsLeft", manager.transform, new Vector3(-4f, 0, 0)).transform;
-            manager.ScrollBoundsRight = Obj("ScrollBoundsRight", manager.transform, new Vector3(4f, 0, 0)).transform;
             manager.WrapBoundsLeft = Obj("WrapBoundsLeft", manager.transform, new Vector3(-7.5f, 0, 0)).transform;
             manager.WrapBoundsRight = Obj("WrapBoundsRight", manager.transform, new Vector3(7.5f, 0, 0)).transform;
             manager.Boats = Characters.Boats(manager.transform);
@@ -168,6 +166,8 @@ namespace Host
             Area(tileGrid.gameObject, new Rect(-200f, 0f, 400f, GridHeight * 0.95f), true);
             tileGrid.GetComponent<Mover>().Response = 0.2f;
             tileGrid.GridContainer = Obj("TileContainer", tileGrid.transform, Vector3.zero, typeof(Movable)).transform;
+            manager.ScrollBoundsLeft = Obj("ScrollBoundsLeft", tileGrid.GridContainer, new Vector3(-4f, 0, 0)).transform;
+            manager.ScrollBoundsRight = Obj("ScrollBoundsRight", tileGrid.GridContainer, new Vector3(4f, 0, 0)).transform;
             tileGrid.FillType = TileBaseType.Null;
             tileGrid.Layouts = Prefabs.Layouts();
             tileGrid.LittleSplashSound = Clip("LittleSplash", 0.5f);
@@ -249,7 +249,7 @@ namespace Host
             music.VolumeFadeResponse = 0.05f;
             music.MaxVolume = 0.8f;
             music.InstrumentLoops = new List<LevelLoop>();
-            foreach (var (name, count) in new[] { ("Drums", 0), ("Bass", 6), ("Piano", 12), ("Strings", 19) })
+            foreach (var (name, count) in new[] { ("Drums", 0), ("Bass", 4), ("Piano", 8), ("Strings", 13) })
                 music.InstrumentLoops.Add(new LevelLoop { Loop = Clip("Loop" + name, 8f), StartAtCount = count });
         }
     }

@@ -10,42 +10,26 @@ namespace Tests
     /// <summary>J14: every kind of building placed and tapped in the running town.</summary>
     public class BuildingTests : TownTest
     {
-        /// <summary>Where a world's layout shows a kind: its own kinds in the top row, the other
-        /// world's a row lower.</summary>
-        static (int column, int row) Cell(TileBaseType world, string name)
-        {
-            int i = System.Array.IndexOf(Host.KindPrefabs.ByWorld[world], name);
-            if (i >= 0) return ((36 + i) % 40, 3);
-            var other = Host.KindPrefabs.ByWorld[Host.KindPrefabs.AlsoShown[world]];
-            return (40 - other.Length + System.Array.IndexOf(other, name), 2);
-        }
+        /// <summary>The column where a world's layout shows one of its kinds, in row 3.</summary>
+        static int Column(TileBaseType world, string name) => (36 + System.Array.IndexOf(Host.KindPrefabs.ByWorld[world], name)) % 40;
 
-        TilePayload Kind(TileBaseType world, string name)
-        {
-            var (column, row) = Cell(world, name);
-            return TileAt(column, row).Payload;
-        }
+        /// <summary>The x of a kind's column on screen.</summary>
+        static float X(TileBaseType world, string name) => Column(world, name) >= 20 ? Column(world, name) - 40 : Column(world, name);
+
+        TilePayload Kind(TileBaseType world, string name) => TileAt(Column(world, name), 3).Payload;
 
         Transform Part(TileBaseType world, string name, string path) => Kind(world, name).transform.Find(path);
 
-        /// <summary>Taps the kind's tile (off its centre in the lower row, clear of the character).</summary>
-        void Tap(TileBaseType world, string name, float wait = 0.3f)
-        {
-            var (column, row) = Cell(world, name);
-            float x = column >= 20 ? column - 40 : column;
-            Run(row == 3 ? $"tap {x} -0.9\nwait {wait}" : $"tap {x - 0.35f} -1.9\nwait {wait}");
-        }
+        void Tap(TileBaseType world, string name, float wait = 0.3f) => Run($"tap {X(world, name)} -0.9\nwait {wait}");
 
         bool Heard(string clip) => Log.Contains("[audio] " + clip);
 
         /// <summary>Picks the tile up and throws it off the board, where it falls and is disposed.</summary>
         void ThrowAway(TileBaseType world, string name)
         {
-            var (column, row) = Cell(world, name);
-            float x = column >= 20 ? column - 40 : column;
-            Down(row == 3 ? x : x - 0.35f, row == 3 ? -0.9f : -1.9f);
+            Down(X(world, name), -0.9f);
             Run("wait 0.45");
-            MoveTo(x, 6f, 0.3f);
+            MoveTo(X(world, name), 6f, 0.3f);
             Up();
             Run("wait 2.5");
         }
@@ -91,7 +75,8 @@ namespace Tests
             Assert.True(Heard("Sprout") && Heard("Bloom"));
             Assert.Single(Kind(grass, "FlowerBed").GetComponentsInChildren<Flower>(), f => f.IsGrown);
 
-            var dirt = TileBaseType.Grass;
+            var dirt = TileBaseType.Dirt;
+            StartWorld(dirt);
             Log.Clear();
             Tap(dirt, "Farm", 1f);
             Assert.Equal(1, Part(dirt, "Farm", "Barn/Doors").GetComponent<MeshAnimator>().CurrentIndex);
@@ -156,7 +141,8 @@ namespace Tests
             ThrowAway(concrete, "RadioTower");
             Assert.False(radio.isPlaying);
 
-            var sand = TileBaseType.Concrete;
+            var sand = TileBaseType.Sand;
+            StartWorld(sand);
             Log.Clear();
             Tap(sand, "PalmIsland", 0.1f);
             Assert.True(Heard("Rustle"));
@@ -201,10 +187,10 @@ namespace Tests
             StartGrassWorld();
             Run("wait 3");
             var loops = Get<MusicManager>(Managers + "/MusicManager").InstrumentLoops;
-            Assert.Equal(19, MusicManager.ActivePayloadCount);
+            Assert.Equal(13, MusicManager.ActivePayloadCount);
             Assert.All(loops, l => Assert.InRange(l.Volume, 0.7f, 0.8f));
             ThrowAway(TileBaseType.Grass, "Castle");
-            Assert.Equal(18, MusicManager.ActivePayloadCount);
+            Assert.Equal(12, MusicManager.ActivePayloadCount);
             Run("wait 2");
             Assert.True(loops[3].Volume < 0.2f);
             Assert.InRange(loops[2].Volume, 0.7f, 0.8f);
@@ -213,11 +199,11 @@ namespace Tests
         [Fact]
         public void Barn_ShowsItsAnimalsInNameOrderAndWrapsRound()
         {
-            StartGrassWorld();
+            StartWorld(TileBaseType.Dirt);
             Log.Clear();
-            for (int i = 0; i < 7; i++) Tap(TileBaseType.Grass, "Farm", 1f);
+            for (int i = 0; i < 7; i++) Tap(TileBaseType.Dirt, "Farm", 1f);
             Assert.Equal(new[] { "CowCall", "PigCall", "SheepCall", "CowCall" }, Log.Where(l => l.EndsWith("Call")).Select(l => l.Substring(8)).ToArray());
-            Assert.Equal(1, Part(TileBaseType.Grass, "Farm", "Barn/Doors").GetComponent<MeshAnimator>().CurrentIndex);
+            Assert.Equal(1, Part(TileBaseType.Dirt, "Farm", "Barn/Doors").GetComponent<MeshAnimator>().CurrentIndex);
         }
 
         [Fact]
@@ -236,13 +222,13 @@ namespace Tests
         [Fact]
         public void ParticleActivation_WaitsBeforeItPlaysAgainAndOtherwiseOnlySounds()
         {
-            StartGrassWorld();
+            StartWorld(TileBaseType.Dirt);
             Log.Clear();
-            Tap(TileBaseType.Grass, "Geyser", 0.3f);
-            Tap(TileBaseType.Grass, "Geyser", 0.8f);
+            Tap(TileBaseType.Dirt, "Geyser", 0.3f);
+            Tap(TileBaseType.Dirt, "Geyser", 0.8f);
             Assert.Equal(1, Log.Count(l => l == "[audio] Gush"));
             Assert.Equal(1, Log.Count(l => l == "[audio] Gurgle"));
-            Tap(TileBaseType.Grass, "Geyser", 0.1f);
+            Tap(TileBaseType.Dirt, "Geyser", 0.1f);
             Assert.Equal(2, Log.Count(l => l == "[audio] Gush"));
         }
 

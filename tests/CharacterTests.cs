@@ -57,14 +57,14 @@ namespace Tests
             Assert.True(jack.transform.position.z > -1f);
 
             DragCharacter(jack, -1f, -2f);
-            Assert.Equal("Tractor(Clone)", jack.VehicleProp.GetChild(0).name);
+            Assert.Equal("Plane(Clone)", jack.VehicleProp.GetChild(0).name);
             Assert.True(jack.Torso.activeSelf);
             Assert.Equal(0, jack.LeftProp.childCount);
-            Assert.True(Playing("TractorEngine"));
+            Assert.True(Playing("PlaneEngine"));
 
             DragCharacter(jack, 3f, -3f);
             Assert.Contains(jack.VehicleProp.GetChild(0).name, new[] { "RowBoat(Clone)", "SailBoat(Clone)" });
-            Assert.False(Playing("TractorEngine"));
+            Assert.False(Playing("PlaneEngine"));
             Assert.Same(Grids.WaterGrid.GriddableForPosition(jack.transform.position).transform.parent, jack.transform.parent);
             var q = jack.transform.position;
             Down(q.x, q.y + 0.5f);

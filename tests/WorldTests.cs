@@ -131,10 +131,13 @@ namespace Tests
             Assert.Contains(Log, l => l == "[audio] Place1" || l == "[audio] Place2");
             Run("wait 0.5");
             Assert.DoesNotContain("[audio] Grow", Log);
+            var body = tile.Payload.transform.Find("Body");
+            Assert.Equal(0f, body.localScale.y, 2);
             Run("wait 1");
             Assert.NotNull(Dispensed("Grass"));
             Assert.Contains(tile.Payload.name.Replace("(Clone)", ""), GrassBuildings);
             Assert.Contains("[audio] Grow", Log);
+            Assert.Equal(1f, body.localScale.y, 1);
             Assert.Equal(1f, tile.transform.localScale.y, 1);
             foreach (var (column, row) in new[] { (0, 1), (2, 1), (1, 2) })
                 Assert.Equal(TileBaseType.Grass, TileAt(column, row).Type);
@@ -195,6 +198,21 @@ namespace Tests
             Assert.Equal(-7f, container.position.x, 1);
             Assert.True(water.activeSelf);
             Assert.Equal(-9f, TileAt(38, 0).transform.position.x, 1);
+        }
+
+        [Fact]
+        public void J13_BuildingAtTheEdgeWidensTheScrollRangeUntilTheGridWraps()
+        {
+            StartGrassWorld();
+            var container = Find(Slots).transform;
+            var reached = new List<float> { 0f };
+            for (int i = 0; i < 4; i++)
+            {
+                Run("drag -2.75 3.3 6 -2.8 1.5\nwait 1\ndrag 6 -4 -7 -4 1\ndrag 6 -4 -7 -4 1\ndrag 6 -4 -7 -4 1\nwait 1.5");
+                reached.Add(container.position.x);
+            }
+            for (int i = 1; i < 4; i++) Assert.InRange(reached[i - 1] - reached[i], 5f, 12f);
+            Assert.True(reached[3] - reached[4] > 30f);
         }
 
         [Fact]

@@ -87,6 +87,8 @@ namespace Tests
             Assert.True(Shown(Buy));
             Run("wait 2");
             Assert.True(Get<Button>($"{Buy}/BackgroundImg/BuyBtn").enabled);
+            Run("call Patriarch SetToUnLock\ncall Patriarch Unlock\ncall LockManage UnLocking\nwait 0.1");
+            Assert.True(Shown("Game/Menu/Carousel/Postcard_Dirt/Highlight/Lock/LockBtn"));
             Assert.False(PatriarchCtrUIManager.Instance.GetLockState());
             Assert.Equal("", PlayerPrefs.GetString(Save.PaySaveTag));
             Run($"click {Buy}/BackgroundImg/CloseBtn");
