@@ -170,6 +170,7 @@ namespace Host
         /// <summary>Prints the active objects under the path (or every root), down to the depth given.</summary>
         public static void Dump(string path, int maxDepth = int.MaxValue)
         {
+            if (AudioListener.pause) Console.Out.WriteLine("[audio paused]");
             if (path.Length > 0)
             {
                 var go = Need(path);
@@ -209,7 +210,8 @@ namespace Host
                         r.GetPropertyBlock(block);
                         if (block.GetFloat("_Amount") > 0.001f) sb.Append($" shade={block.GetFloat("_Amount"):0.###}");
                         break;
-                    case ParticleSystem ps: if (ps.isPlaying) sb.Append(" [particles]"); break;
+                    case ParticleSystem ps: if (ps.isPlaying) sb.Append(" [particles]"); if (ps.emitted > 0) sb.Append($" emitted={ps.emitted}"); break;
+                    case CalterelMesh.MeshAnimator m: sb.Append($" frame={m.CurrentIndex}"); break;
                     case AudioSource a: if (a.isPlaying) sb.Append($" playing {a.clip?.name} volume={a.volume:0.##}"); break;
                 }
             return sb.ToString();

@@ -92,10 +92,6 @@ public class HttpHandler : MonoBehaviour
             request.Content = new ByteArrayContent(body.ToArray());
             request.Content.Headers.ContentType = new System.Net.Http.Headers.MediaTypeHeaderValue("application/json");
         }
-        if (headers != null)
-        {
-            foreach (var header in headers) request.Headers.Add(header.Key, header.Value);
-        }
         StartCoroutine(WaitAnswer(Send(request), callBack));
     }
 

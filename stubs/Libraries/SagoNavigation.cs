@@ -14,8 +14,6 @@ namespace SagoNavigation
     public abstract class SceneController : MonoBehaviour
     {
         protected virtual void Awake() { }
-        public virtual void OnSceneWillTransitionOut(SceneController sceneController, SceneTransition transition) { }
-        public virtual void OnSceneDidTransitionOut(SceneController sceneController, SceneTransition transition) { }
         public virtual void OnSceneWillTransitionIn(SceneController sceneController, SceneTransition transition) { }
         public virtual void OnSceneDidTransitionIn(SceneController sceneController, SceneTransition transition) { }
     }
@@ -68,9 +66,7 @@ namespace SagoNavigation
         public bool IsBusy { get; private set; }
 
         public event Action<SceneController, SceneTransition> OnSceneWillTransitionOut;
-        public event Action<SceneController, SceneTransition> OnSceneDidTransitionOut;
         public event Action<SceneController, SceneTransition> OnSceneWillTransitionIn;
-        public event Action<SceneController, SceneTransition> OnSceneDidTransitionIn;
 
         void Awake()
         {
@@ -102,11 +98,8 @@ namespace SagoNavigation
         IEnumerator Navigate(int index, SceneTransition transitionOut, SceneTransition transitionIn)
         {
             var current = CurrentController();
-            if (current) current.OnSceneWillTransitionOut(current, transitionOut);
             OnSceneWillTransitionOut?.Invoke(current, transitionOut);
             if (transitionOut) yield return StartCoroutine(transitionOut.TransitionOut());
-            if (current) current.OnSceneDidTransitionOut(current, transitionOut);
-            OnSceneDidTransitionOut?.Invoke(current, transitionOut);
 
             SceneManager.LoadScene(index);
             yield return null;
@@ -123,7 +116,6 @@ namespace SagoNavigation
             }
             IsBusy = false;
             if (next) next.OnSceneDidTransitionIn(next, transitionIn);
-            OnSceneDidTransitionIn?.Invoke(next, transitionIn);
         }
     }
 }

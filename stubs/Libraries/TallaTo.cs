@@ -4,10 +4,7 @@ using UnityEngine;
 
 namespace TallaTo
 {
-    public class LocalizedStringReference : ScriptableObject
-    {
-        public string Value;
-    }
+    public class LocalizedStringReference : ScriptableObject { }
 
     public class LocalizedPrefabReference : ScriptableObject
     {

@@ -16,8 +16,6 @@ namespace UnityEngine
 
         public virtual string name { get => m_Name; set => m_Name = value ?? ""; }
 
-        public int GetInstanceID() => m_InstanceId;
-
         static bool IsNull(Object o) => ReferenceEquals(o, null) || o.m_Destroyed;
 
         public static bool operator ==(Object x, Object y)

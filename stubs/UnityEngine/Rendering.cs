@@ -7,7 +7,6 @@ namespace UnityEngine
 {
     public class Camera : Behaviour
     {
-        public bool orthographic = true;
         public float orthographicSize = 5f;
 
         static Camera s_Main;
@@ -139,7 +138,6 @@ namespace UnityEngine
         public void SetColor(string name, Color value) => SetColor(Shader.PropertyToID(name), value);
         public void SetFloat(int nameID, float value) => m_Values[nameID] = value;
         public void SetFloat(string name, float value) => SetFloat(Shader.PropertyToID(name), value);
-        public Color GetColor(string name) => m_Values.TryGetValue(Shader.PropertyToID(name), out var v) && v is Color c ? c : Color.white;
         public float GetFloat(string name) => m_Values.TryGetValue(Shader.PropertyToID(name), out var v) && v is float f ? f : 0f;
         public void Clear() => m_Values.Clear();
     }
@@ -193,7 +191,6 @@ namespace UnityEngine
         Material m_SharedMaterial;
         [NonSerialized] bool m_OwnMaterial;
         [NonSerialized] readonly MaterialPropertyBlock m_Block = new MaterialPropertyBlock();
-        public int sortingOrder;
 
         public bool enabled { get => m_Enabled; set => m_Enabled = value; }
 

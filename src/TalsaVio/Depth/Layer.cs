@@ -16,21 +16,6 @@ namespace TalsaVio.Depth
         [System.NonSerialized] private readonly List<Layer> m_Children = new List<Layer>();
         [System.NonSerialized] private bool m_IsRegistered;
 
-        public Layer Parent
-        {
-            get { return m_Parent; }
-        }
-
-        public IList<Layer> Children
-        {
-            get { return m_Children; }
-        }
-
-        public bool IsRegistered
-        {
-            get { return m_IsRegistered; }
-        }
-
         /// <summary>
         /// Registers again every layer under root that is active and enabled, and drops the others.
         /// </summary>
