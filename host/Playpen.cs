@@ -35,7 +35,7 @@ namespace Host
             var area = tileTester.GetComponent<TouchArea>();
             area.Camera = camera;
             area.Bounds = new Rect(-0.5f, -0.5f, 1f, 1.5f);
-            Payload("MusicShop", tileTester.transform, Vector3.zero);
+            Payload("MusicShop", tileTester.transform, Vector3.zero).transform.Find("Body").GetComponent<Bouncer>().StartHidden = false;
         }
 
         public static void BuildSubmerser()
