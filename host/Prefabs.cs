@@ -2,6 +2,7 @@
 // payloads (registered as resources "Payloads/<name>"), the tiered payload collections, the road
 // and water smart maps, and each world's starting layout.
 using System.Collections.Generic;
+using System.Linq;
 using SagoCore.Resources;
 using Town;
 using UnityEngine;
@@ -57,11 +58,9 @@ namespace Host
 
         static List<TileRarity> Tiers(string[] common, string[] rare) => new List<TileRarity>
         {
-            new TileRarity { Tiles = common.ConvertAll(n => Payloads[n]), UnlockNextRarityCount = 3 },
-            new TileRarity { Tiles = rare.ConvertAll(n => Payloads[n]), UnlockNextRarityCount = 1 },
+            new TileRarity { Tiles = common.Select(n => Payloads[n]).ToList(), UnlockNextRarityCount = 3 },
+            new TileRarity { Tiles = rare.Select(n => Payloads[n]).ToList(), UnlockNextRarityCount = 1 },
         };
-
-        static List<TResult> ConvertAll<T, TResult>(this T[] array, System.Converter<T, TResult> convert) => new List<T>(array).ConvertAll(convert);
 
         // ---- tiles -------------------------------------------------------------------------------
 
