@@ -63,7 +63,7 @@ public class PatriarchCtrUIManager : MonoBehaviour
     /// </summary>
     public bool isClickPatr = false;
 
-    private string m_pageName;
+    private string m_pageName = string.Empty;
 
     private void Awake()
     {
@@ -101,12 +101,15 @@ public class PatriarchCtrUIManager : MonoBehaviour
 
 
 
+		if (Application.platform == RuntimePlatform.Android)
+		{
 		AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer"); 
 		AndroidJavaObject jo = jc.GetStatic<AndroidJavaObject>("currentActivity");
 		AndroidJavaObject packageName = jo.Call<AndroidJavaObject>("getPackageName"); 
 		Debug.Log(packageName.Call<string>("toString"));
 
 		m_pageName = packageName.Call<string>("toString"); 
+		}
 
 
 	}

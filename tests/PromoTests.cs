@@ -112,13 +112,13 @@ namespace Tests
         }
 
         [Fact]
-        public void J9_APassingYearLeavesAsTheCodeSays()
+        public void J9_APassingYearOpensThePromoLinkAndLeaves()
         {
             OpenGate();
             foreach (char digit in (DateTime.Now.Year - 30).ToString()) Run($"click {Gate}/Key{digit}");
             Run("wait 1.5");
             Assert.Equal("Town", Engine.ActiveSceneName);
-            Assert.DoesNotContain(Log, l => l.StartsWith("[device] open URL"));
+            Assert.Equal(1, Count("[device] open URL"));
         }
 
         [Fact]

@@ -62,11 +62,16 @@ namespace UnityEngine
 
     public enum LogType { Error, Assert, Warning, Log, Exception }
 
+    public enum RuntimePlatform { Android }
+
     public static class Application
     {
         public delegate void LogCallback(string condition, string stackTrace, LogType type);
 
         public static event LogCallback logMessageReceived;
+
+        /// <summary>The stand-in is the Android device (see AndroidJavaObject).</summary>
+        public static RuntimePlatform platform => RuntimePlatform.Android;
 
         public static void OpenURL(string url) => Debug.Log($"[device] open URL {url}");
 

@@ -290,7 +290,7 @@ namespace GalviBex.PromoPopup
                     switch (Status) {
                         case AgeVerificationStatus.Pass:
                             print("验证通过");
-                            Cancel();
+                            Pass();
                             break;
                         case AgeVerificationStatus.Fail:
                         // The shake runs Fail only after it ends, so the wrong year stays on
