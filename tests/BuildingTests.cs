@@ -66,6 +66,12 @@ namespace Tests
             Tap(grass, "PartyHouse", 0.1f);
             Assert.Contains(party.root.GetComponentsInChildren<PartyBalloonFloat>(), b => b.transform.parent == party.root);
             Assert.NotEqual(0f, party.Find("IdleBalloon1").localEulerAngles.z);
+            var idle = party.Find("IdleBalloon1").GetComponent<PartyBalloonIdle>();
+            idle.Stop();
+            idle.Play();
+            float sway = idle.transform.localEulerAngles.z;
+            Run("wait 0.2");
+            Assert.NotEqual(sway, idle.transform.localEulerAngles.z);
             var planes = Part(grass, "Airport", "Planes");
             Tap(grass, "Airport", 0.5f);
             Assert.Single(planes.GetComponentsInChildren<Town.Plane>());
@@ -85,7 +91,19 @@ namespace Tests
             Assert.All(apples, a => Assert.True(a.IsReadyToFall));
             Tap(dirt, "Orchard", 0.5f);
             Assert.Single(apples, a => !a.IsReadyToFall);
-            Assert.Single(Kind(dirt, "VeggiePatch").GetComponentsInChildren<Veggie>(), v => v.IsGrown);
+            var veggies = Kind(dirt, "VeggiePatch").GetComponentsInChildren<Veggie>();
+            Assert.Single(veggies, v => v.IsGrown);
+            var fresh = veggies.Single(v => !v.IsGrown);
+            fresh.Grow();
+            Run("wait 0.3");
+            fresh.gameObject.SetActive(false);
+            fresh.gameObject.SetActive(true);
+            fresh.Explode(() => { });
+            Run("wait 2");
+            fresh.IsGrown = false;
+            fresh.Grow();
+            Run("wait 1.5");
+            Assert.Equal(veggies.Single(v => v != fresh).transform.Find("Container/Stem").localScale, fresh.transform.Find("Container/Stem").localScale);
             var blades = Part(dirt, "WindTurbine", "Blades");
             float angle = blades.localEulerAngles.z;
             Tap(dirt, "WindTurbine", 0.1f);
@@ -117,6 +135,12 @@ namespace Tests
             float chimneyY = chimney.localPosition.y;
             Tap(concrete, "FartFactory", 0.2f);
             Assert.True(chimney.localPosition.y > chimneyY);
+            var factory = TileAt(Column(concrete, "FartFactory"), 3);
+            factory.TurnOffTile();
+            factory.TurnOnTile();
+            Assert.Equal(chimneyY, chimney.localPosition.y, 3);
+            Tap(concrete, "FartFactory", 0.2f);
+            Assert.True(chimney.localPosition.y > chimneyY);
             Tap(concrete, "Fireworks", 0.8f);
             Assert.Contains(Log, l => l.StartsWith("[audio] Whoosh"));
             Assert.Contains(Log, l => l.StartsWith("[audio] Bang"));
@@ -136,6 +160,12 @@ namespace Tests
             Assert.Equal(1, sign.CurrentIndex);
             var ear = Part(concrete, "MouseHouse", "Ears/LeftEar");
             float wiggle = 0f;
+            for (int i = 0; i < 400 && wiggle == 0f; i++) { Run("wait 0.02"); wiggle = ear.localEulerAngles.z; }
+            Assert.NotEqual(0f, wiggle);
+            var house = TileAt(Column(concrete, "MouseHouse"), 3);
+            house.TurnOffTile();
+            house.TurnOnTile();
+            wiggle = 0f;
             for (int i = 0; i < 400 && wiggle == 0f; i++) { Run("wait 0.02"); wiggle = ear.localEulerAngles.z; }
             Assert.NotEqual(0f, wiggle);
             ThrowAway(concrete, "RadioTower");

@@ -167,8 +167,9 @@ namespace Tests
             for (int i = 0; i < 3; i++) manager.SpawnCharacter(new Vector2(-3 + i, -3));
             Run("wait 1.5");
             Assert.Equal(4, AllOut().Length);
+            manager.SpawnCharacter(new Vector2(0, -3), TileBaseType.Grass);
             Log.Clear();
-            manager.SpawnCharacter(new Vector2(2, -3));
+            Assert.True(System.Threading.Tasks.Task.Run(() => manager.SpawnCharacter(new Vector2(2, -3))).Wait(5000), "the spawn never ends");
             Run("wait 1.5");
             Assert.DoesNotContain("[audio] Sparkles", Log);
         }

@@ -144,6 +144,13 @@ namespace Tests
             Run("wait 3");
             Assert.True(TileAt(0, 1).Payload.Decorative);
             Assert.All(TileAt(0, 1).Payload.GetComponentsInChildren<Decoration>(), d => Assert.InRange(d.transform.localScale.y, 0.9f, 1.1f));
+            var decoration = TileAt(0, 1).Payload.GetComponentInChildren<Decoration>();
+            decoration.ScaleUp(TileAt(0, 1).CoroutineRunner);
+            Engine.Frame();
+            Engine.Frame();
+            decoration.ScaleUp(TileAt(0, 1).CoroutineRunner);
+            Run("wait 4");
+            Assert.Equal(1f, decoration.transform.localScale.y);
         }
 
         [Fact]
@@ -151,6 +158,14 @@ namespace Tests
         {
             StartGrassWorld();
             var road = Dispensed("Road");
+            var content = road.GetComponentInChildren<SubmersibleTile>();
+            content.SetVisible(false);
+            content.SetTint(Color.white, 1f);
+            content.SetVisible(true);
+            content.SetTint(Color.white, 0.5f);
+            var tint = new MaterialPropertyBlock();
+            content.transform.Find("Top").GetComponent<MeshRenderer>().GetPropertyBlock(tint);
+            Assert.Equal(0.5f, tint.GetFloat("_Amount"));
             Down(-1.65f, 3.3f);
             MoveTo(3f, Row1, 1.5f);
             Run("wait 0.3");
@@ -198,6 +213,8 @@ namespace Tests
             Assert.Equal(-7f, container.position.x, 1);
             Assert.True(water.activeSelf);
             Assert.Equal(-9f, TileAt(38, 0).transform.position.x, 1);
+            Grids.TileGrid.WrapSlots(92.5f, 107.5f);
+            Assert.Equal(100f, Find($"{Slots}/Slot_1_27").transform.position.x, 1);
         }
 
         [Fact]
@@ -306,6 +323,8 @@ namespace Tests
             var single = new TileRarity { Tiles = new List<ResourceReference> { collection.TileRarities[0].Tiles[0] } };
             single.GetTile();
             Assert.Equal(0, single.SupplyCount);
+            var empty = new TileRarity { Tiles = new List<ResourceReference>() };
+            Assert.True(System.Threading.Tasks.Task.Run(() => Assert.Null(empty.GetTile())).Wait(2000), "an empty tier never ends");
         }
 
         [Fact]

@@ -87,10 +87,10 @@ namespace Town
                     break;
                 }
 
-                // The start height is added before scaling, so the resting height is also
-                // multiplied by 0.05.
-                float y = Mathf.Sin(m_HorseWave) + m_HorseStartY;
-                y *= m_MovementAmount;
+                // Only the wave is scaled; the start height is added after, so the horse bobs
+                // around its resting height.
+                float y = Mathf.Sin(m_HorseWave) * m_MovementAmount;
+                y += m_HorseStartY;
 
                 Vector3 position = HorseTransform.localPosition;
                 position.y = y;

@@ -107,12 +107,15 @@ namespace Town
             }
 
             // This overload skips the SpawnedCharacters check, so the same character can be
-            // respawned and added to the list again.
+            // respawned; it is listed only once, which the other overload's count check needs.
             Character randomChar = ActiveCharacters[randIndex];
 
             randomChar.Spawn(pos);
             DroppedCharacter(randomChar);
-            SpawnedCharacters.Add(randomChar);
+            if (!SpawnedCharacters.Contains(randomChar))
+            {
+                SpawnedCharacters.Add(randomChar);
+            }
             // Offsets the walk target by a random unit direction of length 0.75, so a fresh
             // character drifts a little away from the spawn point.
             randomChar.TargetPosition += UnityEngine.Random.insideUnitCircle.normalized * 0.75f;

@@ -88,7 +88,7 @@ namespace Town
         IEnumerator ScaleUpAsync()
         {
             Scale = 0.0f;
-            while (this != null && !Mathf.Approximately(Mathf.Abs(Scale - 1.0f), 0))
+            while (this != null && !Mathf.Approximately(Scale, 1.0f))
             {
                 Velocity += (1f - Scale) * Response;
                 Scale += Velocity;

@@ -153,8 +153,8 @@ namespace Town
 			foreach (Dispenser dispenser in Dispensers)
 			{
 				// Dispensers are spread evenly between x 3 and 8.5, so three of them sit at 3,
-				// 5.75 and 8.5. With a single dispenser, 0/0 gives NaN.
-				dispenser.Transform.localPosition = Vector3.right * Mathf.Lerp(leftBound, rightBound, i / (Dispensers.Count - 1));
+				// 5.75 and 8.5. A single dispenser sits at 3.
+				dispenser.Transform.localPosition = Vector3.right * Mathf.Lerp(leftBound, rightBound, i / Mathf.Max(Dispensers.Count - 1, 1));
 				i++;
 
 				dispenser.TileFactory = tileFactory;

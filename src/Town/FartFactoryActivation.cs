@@ -11,6 +11,34 @@ namespace Town
 		[SerializeField] private float m_JumpHeight = 0.4f;
 
 		private bool m_IsJumping;
+		private Vector3[] m_RestPositions;
+		private Vector3[] m_RestScales;
+		private Quaternion[] m_RestRotations;
+
+		private void Awake()
+		{
+			m_RestPositions = System.Array.ConvertAll(m_TransformsToJump, t => t.localPosition);
+			m_RestScales = System.Array.ConvertAll(m_TransformsToJump, t => t.localScale);
+			m_RestRotations = System.Array.ConvertAll(m_TransformsToJump, t => t.localRotation);
+		}
+
+		/// <summary>
+		/// A disable stops the jump part-way, so the transforms are put back at rest and the next
+		/// tap can jump again.
+		/// </summary>
+		private void OnDisable()
+		{
+			if (m_IsJumping)
+			{
+				for (var i = 0; i < m_TransformsToJump.Length; i++)
+				{
+					m_TransformsToJump[i].localPosition = m_RestPositions[i];
+					m_TransformsToJump[i].localScale = m_RestScales[i];
+					m_TransformsToJump[i].localRotation = m_RestRotations[i];
+				}
+				m_IsJumping = false;
+			}
+		}
 
 		public void PlacedActivation(Tile tile)
 		{

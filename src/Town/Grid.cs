@@ -259,7 +259,7 @@ namespace Town
                     // Moves each visible slot by a whole number of grid widths toward the middle
                     // of the bounds. For example, with Width 10 and a gap of 12, the slot moves 10
                     // units.
-                    var sign = (rightBound - leftBound) * 0.5f - Slots[i, j].Transform.position.x;
+                    var sign = (rightBound + leftBound) * 0.5f - Slots[i, j].Transform.position.x;
                     Vector3 offset = Mathf.RoundToInt(sign/(Width * SlotWidth)) * Width * SlotWidth * Vector3.right;
                     Slots[i, j].Transform.position = Slots[i, j].Transform.position + offset;
                 }

@@ -51,8 +51,8 @@ namespace Town {
 
             // Vertices and triangles always come from this object's MeshFilter, whatever gobj is
             // passed.
-            vertices = new List<Vector3>(GetComponent<MeshFilter>().mesh.vertices);
-            int[] t = GetComponent<MeshFilter>().mesh.triangles;
+            vertices = new List<Vector3>(GetComponent<MeshFilter>().sharedMesh.vertices);
+            int[] t = GetComponent<MeshFilter>().sharedMesh.triangles;
 
             // Three directed edges per triangle.
             for (int i = 0; i < t.Length; i = i + 3)

@@ -5,8 +5,9 @@ using UnityEngine;
 namespace Town
 {
     /// <summary>
-    /// Starts a looping ear wiggle on Play; the wiggle runs until the object is disabled, and each
-    /// ear returns to its own start rotation after every wiggle.
+    /// Starts a looping ear wiggle on Play; the wiggle stops while the object is disabled and
+    /// resumes when it is enabled again, and each ear returns to its own start rotation after
+    /// every wiggle.
     /// </summary>
     public class MouseEars : MonoBehaviour
     {
@@ -34,11 +35,16 @@ namespace Town
         private void OnEnable()
         {
             // Coroutines stop on disable, so an ear can be left mid-rotation; restore the start
-            // rotations here. m_IsWiggling stays true, so a later Play will not restart the loop.
-            if (m_IsWiggling)
+            // rotations here (Awake keeps them only when both ears are set).
+            if (m_IsWiggling && m_LeftEar != null && m_RightEar != null)
             {
                 m_LeftEar.localRotation = m_LeftEarStartRotation;
                 m_RightEar.localRotation = m_RightEarStartRotation;
+            }
+            if (m_IsWiggling)
+            {
+                // The loop stopped on disable too; resume it when the ears were wiggling before.
+                StartCoroutine(WiggleEarsLoop());
             }
         }
 

@@ -33,7 +33,7 @@ namespace Town
         
         private void OnDisable()
         {
-            Stop();
+            StopAllCoroutines();
         }
 
         private void OnEnable()
@@ -56,6 +56,7 @@ namespace Town
         public void Stop()
         {
             StopAllCoroutines();
+            m_IsSwaying = false;
         }
 
         private IEnumerator Sway()
@@ -74,9 +75,9 @@ namespace Town
             localRotation.z = m_StartZ + Mathf.Sin(m_Wave) * m_Amount;
             Transform.localRotation = Quaternion.Euler(localRotation);
             m_Wave += Time.deltaTime * m_Speed;
-            // Keeps the phase bounded past 4π; at 4π + 0.1 it becomes -0.1, a whole sine period
+            // Keeps the phase bounded past 4π; at 4π + 0.1 it becomes 0.1, two whole sine periods
             // back, so the angle does not jump.
-            m_Wave = m_Wave > Mathf.PI * 4 ? Mathf.PI * 4 - m_Wave : m_Wave;
+            m_Wave = m_Wave > Mathf.PI * 4 ? m_Wave - Mathf.PI * 4 : m_Wave;
         }
     }
 }

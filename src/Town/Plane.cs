@@ -77,7 +77,7 @@ namespace Town
         {
             if (gameObject.activeInHierarchy)
             {
-                StartCoroutine(ShowTransform());
+                CoroutineHelper.StartCoroutine(nameof(ShowTransform), ShowTransform());
             }
         }
         
@@ -105,7 +105,7 @@ namespace Town
             {
                 // Visibility is checked only every 0.25 seconds, so each step moves a quarter
                 // second's distance, about 12.5 units.
-                Transform.Translate(Vector3.right * Time.deltaTime * maxSpeed, Space.World);
+                Transform.Translate(m_Direction * 0.25f * maxSpeed, Space.World);
                 yield return new WaitForSeconds(0.25f);
             }
             // Waits for the trail to fade before the plane snaps back.

@@ -76,12 +76,13 @@ namespace Town
             /// <summary>
             /// Cycles through two stencil bits for an even card count and three for an odd one, so
             /// the last card never shares a bit with the first when the carousel wraps. Example: 5
-            /// cards give indices 0,1,2,0,1; 4 cards give 0,1,0,1.
+            /// cards give indices 0,1,2,0,1; 4 cards give 0,1,0,1; 7 cards give 0,1,2,0,1,2,1, the
+            /// last taking bit 1 where the cycle would give it the first card's 0.
             /// </summary>
             private int CalculateStencilBitIndex(int cardIndex, int numCards)
             {
                 int numRadii = 2 + numCards % 2;
-                return cardIndex % numRadii;
+                return cardIndex == numCards - 1 && cardIndex % numRadii == 0 ? 1 : cardIndex % numRadii;
             }
 
             #endregion

@@ -106,8 +106,8 @@ namespace Town {
 			{
 				return;
 			}
-			// Compares the raw request with the already scaled Amount.
-			if (Mathf.Abs(Amount - amount) <= 0.0001f)
+			// Compares the request, scaled as below, with the already scaled Amount.
+			if (Mathf.Abs(Amount - Mathf.Clamp01(amount * ShadowStrength)) <= 0.0001f)
 			{
 				return;
 			}

@@ -45,6 +45,7 @@ namespace Town
 
 		public void OnTouchCancelled(Touch touch)
 		{
+			Submerser.Release();
 		}
 		#endregion
 

@@ -31,7 +31,7 @@ namespace Town
 		{
 			get
 			{
-				m_Renderers = m_Renderers != null ? m_Renderers : GetComponentsInChildren<MeshRenderer>();
+				m_Renderers = m_Renderers != null ? m_Renderers : GetComponentsInChildren<MeshRenderer>(true);
 				return m_Renderers;
 			}
 		}

@@ -285,7 +285,7 @@ namespace Town
                 if (Mathf.Abs(tile.Transform.position.y) > bounds || Mathf.Abs(tile.Transform.position.x) > bounds)
                 {
                     //if first hits the water
-                    if(tile.Transform.position.y < bounds)
+                    if(tile.Transform.position.y < -bounds)
                        Splash(tile.Transform.position.x);
 
                     // Disposing removes the tile from ActiveTiles and Tiles through OnDispose.

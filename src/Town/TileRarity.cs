@@ -22,6 +22,12 @@ namespace Town
         /// </summary>
         public ResourceReference GetTile()
         {
+            // An empty tier (such as the super tier before any super tile is added) gives null,
+            // which the payload callers skip.
+            if (this.Tiles.Count == 0)
+            {
+                return null;
+            }
             // A single tile is returned without changing SupplyCount, so such a tier never
             // triggers rotation.
             if (this.Tiles.Count == 1)

@@ -99,8 +99,10 @@ namespace Town
 
                 this.m_Opened.SetActive(true);
                 this.m_Closed.SetActive(false);
-                // Matches the 1.1 height GrowRainbow grows the chest to.
+                // Matches the 1.1 height GrowRainbow grows the chest to, with no tilt left from
+                // shaking.
                 this.Transform.localScale = new Vector3(1.0f, 1.1f, 1.0f);
+                this.Transform.localRotation = Quaternion.identity;
                 this.StartCoroutine(this.PulseRainbow());
                 this.SparkleParticles.Play();
 
@@ -115,6 +117,8 @@ namespace Town
                 this.SparkleParticles.Stop();
                 this.SparkleParticles.Clear();
                 this.Transform.localRotation = Quaternion.identity;
+                // The size the closing tween ends at.
+                this.Transform.localScale = Vector3.one;
                 this.m_IsOpen = false;
             }
         }

@@ -132,8 +132,10 @@ namespace Town
             }
             else if (this.IsGrown)
             {
-                // Just hide the stem and bring back the veggie, but the player can still blow it up.
+                // Just hide the stem at its full scale and bring back the veggie, but the player
+                // can still blow it up.
                 this.StemRenderer.enabled = false;
+                this.StemTransform.localScale = this.StemStartScale;
                 this.VeggieTransform.localScale = this.VeggieStartScale;
                 // Grown veggies come back full size and can still be burst.
                 this.IsExplodable = true;
