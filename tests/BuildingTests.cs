@@ -37,6 +37,8 @@ namespace Tests
         [Fact]
         public void J14_EveryKindDoesWhatItsCodeSaysWhenPlacedAndTapped()
         {
+            // The cave eyes blink on a random cycle; a fixed seed checks them between blinks.
+            Random.InitState(1);
             var grass = TileBaseType.Grass;
             StartWorld(grass);
             Log.Clear();
