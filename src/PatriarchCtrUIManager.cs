@@ -20,7 +20,7 @@ public class PatriarchCtrUIManager : MonoBehaviour
     /// <summary>
     /// 原始游戏UI是否锁定
     /// </summary>
-    private bool isOriginalGameUILuc = false;
+    private bool isOriginalGameUILock = false;
 
     /// <summary>
     /// 是否解锁了
@@ -63,7 +63,7 @@ public class PatriarchCtrUIManager : MonoBehaviour
     /// </summary>
     public bool isClickPatr = false;
 
-    private string m_pageName = string.Empty;
+    private string m_packageName = string.Empty;
 
     private void Awake()
     {
@@ -108,15 +108,15 @@ public class PatriarchCtrUIManager : MonoBehaviour
 		AndroidJavaObject packageName = jo.Call<AndroidJavaObject>("getPackageName"); 
 		Debug.Log(packageName.Call<string>("toString"));
 
-		m_pageName = packageName.Call<string>("toString"); 
+		m_packageName = packageName.Call<string>("toString"); 
 		}
 
 
 	}
 
-	public string PageName{
+	public string PackageName{
 		get{
-			return m_pageName; 
+			return m_packageName; 
 		}
 	}
 
@@ -156,16 +156,16 @@ public class PatriarchCtrUIManager : MonoBehaviour
 
     public bool IsLock()
     {
-        return isOriginalGameUILuc;
+        return isOriginalGameUILock;
     }
     public void SetLock(bool islock)
     {
-        isOriginalGameUILuc = islock;
+        isOriginalGameUILock = islock;
     }
     public void SetPatrBtnShow(bool isShow)
     {
         StopAllCoroutines();
-        StartCoroutine(aphaShow(MenuBtnChild,MenuTexChild,isShow));
+        StartCoroutine(alphaShow(MenuBtnChild,MenuTexChild,isShow));
     }
 
     /// <summary>
@@ -176,7 +176,7 @@ public class PatriarchCtrUIManager : MonoBehaviour
     public void SetPanelShow(PanelType pType, bool isShow)
     {
         PanelDic[pType].SetActive(isShow);
-        isOriginalGameUILuc = isShow;
+        isOriginalGameUILock = isShow;
         if (pType == PanelType.PartP && !isShow)
         {
             isClickPatr = false;
@@ -213,13 +213,13 @@ public class PatriarchCtrUIManager : MonoBehaviour
         SetPanelShow(PanelType.TopToPayP,true);
     }
 
-    public void AphaShow(Image img,Text tex,bool isShow)
+    public void AlphaShow(Image img,Text tex,bool isShow)
     {
-       StartCoroutine(aphaShow(img,tex, isShow));
+       StartCoroutine(alphaShow(img,tex, isShow));
 
 
     }
-    private IEnumerator aphaShow(Image img, Text tex,bool isShow)
+    private IEnumerator alphaShow(Image img, Text tex,bool isShow)
     {
         Button btn = null;
         if (!img)
@@ -243,15 +243,15 @@ public class PatriarchCtrUIManager : MonoBehaviour
                 btn.enabled = false;
             } 
         }
-        float apha = isShow ? 0 : 1;
+        float alpha = isShow ? 0 : 1;
         Color imgC = img.color;
         Color texC = tex.color;
         while (true)
         {
             print(img.color.a);
-           apha += isShow ? 0.15f: -0.15f;
-            imgC.a = apha;
-            texC.a = apha;
+           alpha += isShow ? 0.15f: -0.15f;
+            imgC.a = alpha;
+            texC.a = alpha;
             if (img != null)
             {
                 img.color = imgC; 
@@ -260,7 +260,7 @@ public class PatriarchCtrUIManager : MonoBehaviour
             {
                 tex.color = texC;
             }
-            if (apha >= 1||apha<=0)
+            if (alpha >= 1||alpha<=0)
             {
                 break;
             }

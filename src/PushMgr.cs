@@ -6,8 +6,8 @@ using UnityEngine;
 public class PushMgr : MonoBehaviour
 {
     void Awake(){
-		print ("1234:" + PatriarchCtrUIManager.Instance.PageName); 
-		if (!PatriarchCtrUIManager.Instance.PageName.Contains ("huawei")) {
+		print ("1234:" + PatriarchCtrUIManager.Instance.PackageName); 
+		if (!PatriarchCtrUIManager.Instance.PackageName.Contains ("huawei")) {
 			gameObject.SetActive (false); 		
 		}
 

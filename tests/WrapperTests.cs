@@ -160,7 +160,7 @@ namespace Tests
 
             AndroidJavaObject.PackageName = "com.kids.town.huawei";
             Start();
-            Assert.Equal("com.kids.town.huawei", PatriarchCtrUIManager.Instance.PageName);
+            Assert.Equal("com.kids.town.huawei", PatriarchCtrUIManager.Instance.PackageName);
             Assert.True(Shown("Push"));
             Assert.True(Shown("PushBadge"));
             Find("Push").SetActive(false);
