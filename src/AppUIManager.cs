@@ -12,7 +12,7 @@ public class AppUIManager : MonoBehaviour
         get
         {
             return string.IsNullOrEmpty(GalviBex.PromoPopup.PromoSceneController.ForcedNextScene.Guid)
-                    ? (SagoCore.Scenes.SceneReference)m_NextScene
+                    ? m_NextScene
                     : GalviBex.PromoPopup.PromoSceneController.ForcedNextScene;
         }
     }
@@ -41,7 +41,7 @@ public class AppUIManager : MonoBehaviour
     void Start()
     {
         anim.Play("PushAnimation");
-        StartCoroutine(Readlying());
+        StartCoroutine(GetReady());
         ChangeIcon();
     }
 
@@ -87,7 +87,7 @@ public class AppUIManager : MonoBehaviour
         }
     }
 
-    IEnumerator Readlying()
+    IEnumerator GetReady()
     {
         yield return new WaitForSeconds(0.5f);
         isReady = true;

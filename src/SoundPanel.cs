@@ -34,8 +34,7 @@ public class SoundPanel : SecondaryPanelBase
             auMaScript = AudioManager.Instance;
             volume = auMaScript.Volume;
         }
-        bool isopen = isCheck;
-       AudioListener.pause = isopen==true ? false:true;
+       AudioListener.pause = isCheck==true ? false:true;
         PlayerPrefs.SetInt("Sound", isCheck == true ? 0 : 1);
         print("声音" + PatriarchCtrUIManager.Instance.Sound_ON_OFF);
     }
