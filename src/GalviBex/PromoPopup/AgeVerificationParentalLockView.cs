@@ -405,7 +405,7 @@ namespace GalviBex.PromoPopup
             // An incomplete entry or an invalid age range always gives Unknown.
             if (Values.Count == kCharacterCount && MinAge >= 0 && MaxAge >= MinAge)
             {
-                StringBuilder builder = new StringBuilder(4);
+                StringBuilder builder = new StringBuilder(kCharacterCount);
                 for (int i = 0; i < kCharacterCount; ++i)
                     builder.Append(Mathf.Max(Values[i], 0));
 
@@ -434,7 +434,7 @@ namespace GalviBex.PromoPopup
         /// A movement that shakes the UI horizontally a few times to indicate to the
         /// user that a mistake was made
         /// </summary>
-private System.Collections.IEnumerator Shake(Action callback)
+private IEnumerator Shake(Action callback)
 {
   // The earlier interactable state is restored afterwards instead of being forced on, so a group
   // that was already locked stays locked.
@@ -447,7 +447,7 @@ private System.Collections.IEnumerator Shake(Action callback)
   // Offsets are measured from the starting x, so the panel comes back exactly where it began.
   float startX = Transform.localPosition.x;
   float minShakeX = startX - shakeDistance;
-  float minShakeY = startX + shakeDistance;
+  float maxShakeX = startX + shakeDistance;
   int numberOfShakes = 5;
 
   // Even steps move left and odd steps move right: left, right, left, right, left, then back to
@@ -455,7 +455,7 @@ private System.Collections.IEnumerator Shake(Action callback)
   // lasts at least one frame.
   for (int i = 0; i < numberOfShakes; i++)
   {
-    yield return SmoothMoveHorizontal(i % 2 == 0 ? minShakeX : minShakeY, shakeDuration);
+    yield return SmoothMoveHorizontal(i % 2 == 0 ? minShakeX : maxShakeX, shakeDuration);
   }
 
   // 回到起始位置
@@ -483,8 +483,7 @@ private IEnumerator SmoothMoveHorizontal(float xTarget, float duration)
   {
     float t = (elapsed / duration);
     float x = Mathf.SmoothStep(start.x, target.x, t);
-    Vector3 newPosition = new Vector3(x, start.y, start.z);
-    Transform.localPosition = newPosition;
+    Transform.localPosition = new Vector3(x, start.y, start.z);
     elapsed += Time.deltaTime;
     yield return null;
   }

@@ -17,7 +17,7 @@ using UnityEngine;
 namespace GalviBex.PromoPopup {
     public class PromoSceneController : SceneController {
         private const string PromoImpressionEventName = "App Promo Impression";
-        private const string PromoOutbountStatusEventName = "App Promo Result";
+        private const string PromoOutboundStatusEventName = "App Promo Result";
         private const string PromoEventParameterSource = "Source";
         private const string PromoEventParameterDestination = "Destination";
         private const string PromoEventParameterStatus = "Status";
@@ -250,7 +250,7 @@ namespace GalviBex.PromoPopup {
             eventParameters.Add(PromoEventParameterDestination, "World");
             // Status is "Yes" for continue and "No" for cancel.
             eventParameters.Add(PromoEventParameterStatus, isSuccessful ? "Yes" : "No");
-            AnalyticsController.TrackEvent(PromoOutbountStatusEventName,
+            AnalyticsController.TrackEvent(PromoOutboundStatusEventName,
                 eventParameters);
         }
         #endregion
