@@ -73,10 +73,10 @@ namespace Town
             Vector3 startScale = ContainerTransform.localScale;
             Vector3 targetScale = startScale * 1.5f;
 
-            StartCoroutine(TransformAnimationUtil.ScaleTo(ContainerTransform, targetScale, 0.2f, SagoEasing.Sine.EaseIn));
-            yield return StartCoroutine(TransformAnimationUtil.MoveTo(ContainerTransform, targetPosition, 0.2f, SagoEasing.Back.EaseIn));
+            StartCoroutine(TransformAnimationUtil.ScaleTo(ContainerTransform, targetScale, 0.2f, CalterelEasing.Sine.EaseIn));
+            yield return StartCoroutine(TransformAnimationUtil.MoveTo(ContainerTransform, targetPosition, 0.2f, CalterelEasing.Back.EaseIn));
 
-            yield return StartCoroutine(TransformAnimationUtil.Rotate2D(ContainerTransform, 0.2f, 20, SagoEasing.Sine.EaseInOut));
+            yield return StartCoroutine(TransformAnimationUtil.Rotate2D(ContainerTransform, 0.2f, 20, CalterelEasing.Sine.EaseInOut));
             PlayBellSound();
 
             int bellRings = 3;
@@ -94,18 +94,18 @@ namespace Town
 
             // Undoes the +20 degree lean from before the loop so the bell ends upright before the
             // snap to identity.
-            yield return StartCoroutine(TransformAnimationUtil.Rotate2D(ContainerTransform, 0.2f, -20, SagoEasing.Sine.EaseInOut));
+            yield return StartCoroutine(TransformAnimationUtil.Rotate2D(ContainerTransform, 0.2f, -20, CalterelEasing.Sine.EaseInOut));
             ContainerTransform.localRotation = Quaternion.identity;
 
-            StartCoroutine(TransformAnimationUtil.ScaleTo(ContainerTransform, startScale, 0.2f, SagoEasing.Sine.EaseIn));
-            yield return StartCoroutine(TransformAnimationUtil.MoveTo(ContainerTransform, startPosition, 0.2f, SagoEasing.Back.EaseOut));
+            StartCoroutine(TransformAnimationUtil.ScaleTo(ContainerTransform, startScale, 0.2f, CalterelEasing.Sine.EaseIn));
+            yield return StartCoroutine(TransformAnimationUtil.MoveTo(ContainerTransform, startPosition, 0.2f, CalterelEasing.Back.EaseOut));
         }
 
         IEnumerator RingBell()
         {
-            yield return StartCoroutine(TransformAnimationUtil.Rotate2D(ContainerTransform, 0.2f, -40, SagoEasing.Sine.EaseInOut));
+            yield return StartCoroutine(TransformAnimationUtil.Rotate2D(ContainerTransform, 0.2f, -40, CalterelEasing.Sine.EaseInOut));
             PlayBellSound();
-            yield return StartCoroutine(TransformAnimationUtil.Rotate2D(ContainerTransform, 0.2f, 40, SagoEasing.Sine.EaseInOut));
+            yield return StartCoroutine(TransformAnimationUtil.Rotate2D(ContainerTransform, 0.2f, 40, CalterelEasing.Sine.EaseInOut));
             PlayBellSound();
         }
 

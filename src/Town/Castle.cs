@@ -85,8 +85,8 @@ namespace Town
             Vector3 targetPosition = new Vector3(0, 0.35f, m_DragonLocalStartPosition.z);
             Vector3 targetScale = Vector3.one;
 
-            StartCoroutine(TransformAnimationUtil.ScaleTo(DragonTransform, targetScale, 0.7f, SagoEasing.Elastic.EaseOut));
-            StartCoroutine(TransformAnimationUtil.MoveTo(DragonTransform, targetPosition, 0.7f, SagoEasing.Elastic.EaseOut));
+            StartCoroutine(TransformAnimationUtil.ScaleTo(DragonTransform, targetScale, 0.7f, CalterelEasing.Elastic.EaseOut));
+            StartCoroutine(TransformAnimationUtil.MoveTo(DragonTransform, targetPosition, 0.7f, CalterelEasing.Elastic.EaseOut));
 
             yield return new WaitForSeconds(0.3f);
 
@@ -104,8 +104,8 @@ namespace Town
 
             yield return new WaitForSeconds(0.3f);
 
-            StartCoroutine(TransformAnimationUtil.ScaleTo(DragonTransform, m_DragonLocalStartScale, 0.35f, SagoEasing.Sine.EaseInOut));
-            yield return StartCoroutine(TransformAnimationUtil.MoveTo(DragonTransform, m_DragonLocalStartPosition, 0.35f, SagoEasing.Sine.EaseInOut));
+            StartCoroutine(TransformAnimationUtil.ScaleTo(DragonTransform, m_DragonLocalStartScale, 0.35f, CalterelEasing.Sine.EaseInOut));
+            yield return StartCoroutine(TransformAnimationUtil.MoveTo(DragonTransform, m_DragonLocalStartPosition, 0.35f, CalterelEasing.Sine.EaseInOut));
         }
 
         void FlipDragonRandomly()

@@ -55,8 +55,8 @@ namespace Town
                     leftPosition.x -= xPos;
                     rightPosition.x += xPos;
 
-                    StartCoroutine(TransformAnimationUtil.MoveTo(m_LeftEar, leftPosition, 1.0f, SagoEasing.Elastic.EaseOut));
-                    StartCoroutine(TransformAnimationUtil.MoveTo(m_RightEar, rightPosition, 1.0f, SagoEasing.Elastic.EaseOut));
+                    StartCoroutine(TransformAnimationUtil.MoveTo(m_LeftEar, leftPosition, 1.0f, CalterelEasing.Elastic.EaseOut));
+                    StartCoroutine(TransformAnimationUtil.MoveTo(m_RightEar, rightPosition, 1.0f, CalterelEasing.Elastic.EaseOut));
 
                     m_IsActivated = true;
                 }

@@ -125,7 +125,7 @@ namespace Town
 
         private void ResetEye()
         {
-            CoroutineHelper.StartCoroutine("ResetEye", TransformAnimationUtil.MoveTo(m_Pupil, m_PupilStartPosition, 0.25f, SagoEasing.Sine.EaseInOut));
+            CoroutineHelper.StartCoroutine("ResetEye", TransformAnimationUtil.MoveTo(m_Pupil, m_PupilStartPosition, 0.25f, CalterelEasing.Sine.EaseInOut));
         }
 
         private IEnumerator BlinkCycle()
@@ -137,8 +137,8 @@ namespace Town
                 var blinkScale = new Vector3(1.0f, 0.0f, 1.0f);
 
                 yield return new WaitForSeconds(waitTime);
-                yield return StartCoroutine(TransformAnimationUtil.ScaleTo(m_ScleraStencil, blinkScale, 0.1f, SagoEasing.Sine.EaseInOut));
-                yield return StartCoroutine(TransformAnimationUtil.ScaleTo(m_ScleraStencil, Vector3.one, 0.1f, SagoEasing.Sine.EaseInOut));
+                yield return StartCoroutine(TransformAnimationUtil.ScaleTo(m_ScleraStencil, blinkScale, 0.1f, CalterelEasing.Sine.EaseInOut));
+                yield return StartCoroutine(TransformAnimationUtil.ScaleTo(m_ScleraStencil, Vector3.one, 0.1f, CalterelEasing.Sine.EaseInOut));
             }
         }
     }

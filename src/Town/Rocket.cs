@@ -136,8 +136,8 @@ namespace Town
             stretchedScale.x *= 0.9f;
             stretchedScale.y *= 1.1f;
 
-            yield return StartCoroutine(TransformAnimationUtil.ScaleTo(Transform, squashedScale, 0.1f, SagoEasing.Sine.EaseIn));
-            yield return StartCoroutine(TransformAnimationUtil.ScaleTo(Transform, stretchedScale, 0.1f, SagoEasing.Sine.EaseOut));
+            yield return StartCoroutine(TransformAnimationUtil.ScaleTo(Transform, squashedScale, 0.1f, CalterelEasing.Sine.EaseIn));
+            yield return StartCoroutine(TransformAnimationUtil.ScaleTo(Transform, stretchedScale, 0.1f, CalterelEasing.Sine.EaseOut));
 
             var particles = GetComponentsInChildren<ParticleSystem>();
             
@@ -148,7 +148,7 @@ namespace Town
 
             // A random tilt of up to ±75 degrees over 5 seconds.
             var rotationAmount = Random.Range(-75.0f, 75.0f);
-            StartCoroutine(TransformAnimationUtil.Rotate2D(Transform, 5.0f, rotationAmount, SagoEasing.Sine.EaseOut));
+            StartCoroutine(TransformAnimationUtil.Rotate2D(Transform, 5.0f, rotationAmount, CalterelEasing.Sine.EaseOut));
 
             float speedY = 0.0f;
             float elapsed = 0.0f;
@@ -160,7 +160,7 @@ namespace Town
                 float t = elapsed / easeDuration;
                 t = Mathf.Clamp(t, 0.0f, 1.0f);
 
-                speedY = SagoEasing.Sine.EaseInOut(5f, 3f, t);
+                speedY = CalterelEasing.Sine.EaseInOut(5f, 3f, t);
 
                 Transform.Translate(0, speedY * Time.deltaTime, 0.01f);
 
@@ -180,7 +180,7 @@ namespace Town
             m_IsLaunchable = true;
 
             CoroutineHelper.StartCoroutine("ShowAnimatedScaling",
-                                           TransformAnimationUtil.ScaleTo(Transform, m_StartScale, 1.0f, SagoEasing.Elastic.EaseOut));
+                                           TransformAnimationUtil.ScaleTo(Transform, m_StartScale, 1.0f, CalterelEasing.Elastic.EaseOut));
         }
 
         private bool IsVisible()

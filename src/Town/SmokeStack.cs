@@ -56,12 +56,12 @@ namespace Town
             stretchedScale.x *= 0.6f;
             stretchedScale.y *= 1.4f;
 
-            yield return StartCoroutine(TransformAnimationUtil.ScaleTo(Transform, squishedScale, 0.15f, SagoEasing.Sine.EaseInOut));
-            yield return StartCoroutine(TransformAnimationUtil.ScaleTo(Transform, stretchedScale, 0.15f, SagoEasing.Sine.EaseInOut));
+            yield return StartCoroutine(TransformAnimationUtil.ScaleTo(Transform, squishedScale, 0.15f, CalterelEasing.Sine.EaseInOut));
+            yield return StartCoroutine(TransformAnimationUtil.ScaleTo(Transform, stretchedScale, 0.15f, CalterelEasing.Sine.EaseInOut));
 
             ParticleSystem.Emit(1);
 
-            yield return StartCoroutine(TransformAnimationUtil.ScaleTo(Transform, m_StartScale, 0.15f, SagoEasing.Sine.EaseInOut));
+            yield return StartCoroutine(TransformAnimationUtil.ScaleTo(Transform, m_StartScale, 0.15f, CalterelEasing.Sine.EaseInOut));
         }
     }
 }

@@ -83,13 +83,13 @@ namespace Town
 
             // Started by name so it can be stopped by name when the ball lands.
             StartCoroutine("RotateBall", duration);
-            StartCoroutine(TransformAnimationUtil.ScaleTo(Transform, targetScale, duration * 0.5f, SagoEasing.Cubic.EaseOut));
+            StartCoroutine(TransformAnimationUtil.ScaleTo(Transform, targetScale, duration * 0.5f, CalterelEasing.Cubic.EaseOut));
             // Rises 1.75 units and grows to scale 2 over 1 s, then falls back and shrinks over 1
             // s.
-            yield return StartCoroutine(TransformAnimationUtil.MoveTo(Transform, targetPosition, duration * 0.5f, SagoEasing.Cubic.EaseOut));
+            yield return StartCoroutine(TransformAnimationUtil.MoveTo(Transform, targetPosition, duration * 0.5f, CalterelEasing.Cubic.EaseOut));
 
-            StartCoroutine(TransformAnimationUtil.ScaleTo(Transform, m_StartScale, duration * 0.5f, SagoEasing.Cubic.EaseIn));
-            yield return StartCoroutine(TransformAnimationUtil.MoveTo(Transform, m_StartPosition, duration * 0.5f, SagoEasing.Cubic.EaseIn));
+            StartCoroutine(TransformAnimationUtil.ScaleTo(Transform, m_StartScale, duration * 0.5f, CalterelEasing.Cubic.EaseIn));
+            yield return StartCoroutine(TransformAnimationUtil.MoveTo(Transform, m_StartPosition, duration * 0.5f, CalterelEasing.Cubic.EaseIn));
 
             m_IsJumping = false;
             StopCoroutine("RotateBall");
@@ -105,7 +105,7 @@ namespace Town
             // 1300 while falling.
             while (elapsed < duration * 0.5f) {
                 float t = elapsed / (duration * 0.5f);
-                float speed = SagoEasing.Cubic.EaseOut(maxSpeed, minSpeed, t);
+                float speed = CalterelEasing.Cubic.EaseOut(maxSpeed, minSpeed, t);
 
                 Balls[RandomArrayIndex.Current].Transform.Rotate(0.0f, 0.0f, speed * Time.deltaTime);
 
@@ -117,7 +117,7 @@ namespace Town
             elapsed = 0.0f;
             while (elapsed < duration * 0.5f) {
                 float t = elapsed / (duration * 0.5f);
-                float speed = SagoEasing.Cubic.EaseIn(minSpeed, maxSpeed, t);
+                float speed = CalterelEasing.Cubic.EaseIn(minSpeed, maxSpeed, t);
 
                 Balls[RandomArrayIndex.Current].Transform.Rotate(0.0f, 0.0f, speed * Time.deltaTime);
 

@@ -108,7 +108,7 @@ namespace Town
 			}
 			// Eased factor, e.g. submersion 0.5 gives sin(45°) ≈ 0.71, so with min scale 0.8 the
 			// scale is about 0.86.
-			var k = SagoEasing.Sine.EaseOut(0.0f, 1.0f, Mathf.Clamp01(submersion));
+			var k = CalterelEasing.Sine.EaseOut(0.0f, 1.0f, Mathf.Clamp01(submersion));
 
 			Scale = Mathf.Lerp(1.0f, m_MinScale, k);
 			// At k = 0 the colour is the submersed colour and at k = 1 the water colour.
