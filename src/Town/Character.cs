@@ -199,7 +199,7 @@ namespace Town
 				scaleValue += velocity;
 				Transform.localScale = new Vector3(scaleValue, scaleValue, 1);
 				velocity *= damping;
-				Transform.localPosition += Vector3.up * Mathf.Sin(timer * 2 * (float)Mathf.PI) * 0.07f;
+				Transform.localPosition += Vector3.up * Mathf.Sin(timer * 2 * Mathf.PI) * 0.07f;
 				// TargetPosition follows the bobbing in world space so it matches where the
 				// character is drawn.
 				TargetPosition = Transform.parent.TransformPoint(Transform.localPosition);

@@ -570,7 +570,7 @@ namespace Town
             {
                 if (touch.IsTap && SplashPool != null)
                 {
-                    var pos = (Vector3)CameraUtils.TouchToWorldPoint(touch, Transform, Camera);
+                    var pos = CameraUtils.TouchToWorldPoint(touch, Transform, Camera);
                     PlaySplash(pos);
                 }
 

@@ -55,10 +55,7 @@ namespace Town {
         }
 
         private Rocket SpawnRocket() {
-            Vector3 spawnPosition = m_SpawnPosition;
-            spawnPosition = SpawnPosition.position;
-
-            GameObject rocket = RocketPool.Spawn(spawnPosition);
+            GameObject rocket = RocketPool.Spawn(SpawnPosition.position);
             var rocketComponent = rocket ? rocket.GetComponent<Rocket>() : null;
             if (rocketComponent) {
                 // A rocket that already knows its pool keeps it; otherwise it is given this pool.

@@ -37,11 +37,7 @@ namespace Town.Utils
             while (elapsed < duration)
             {
                 var t = elapsed / duration;
-                // The value read here is replaced on the next line; only the eased value is
-                // applied.
-                var newScale = transform.localScale;
-                newScale = easingMethod(startScale, target, t);
-                transform.localScale = newScale;
+                transform.localScale = easingMethod(startScale, target, t);
                 elapsed += Time.deltaTime;
                 yield return null;
             }
