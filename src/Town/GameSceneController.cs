@@ -148,8 +148,8 @@ namespace Town
 				// use.
 				if(m_CR == null)
 				{
-					GameObject rgb_go = new GameObject();
-					CoroutineRunner cr = rgb_go.AddComponent<CoroutineRunner>();
+					GameObject runnerObject = new GameObject();
+					CoroutineRunner cr = runnerObject.AddComponent<CoroutineRunner>();
 					cr.Transform.parent = this.gameObject.GetComponent<Transform>();
 					m_CR = cr;
 				}
