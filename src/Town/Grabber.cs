@@ -58,8 +58,7 @@ namespace Town
             get
             {
                 // Valid only while grabbed; Touch is null otherwise.
-                Vector3 touchPos = CameraUtils.TouchToWorldPoint(Touch, Transform, Camera);
-                return touchPos;
+                return CameraUtils.TouchToWorldPoint(Touch, Transform, Camera);
             }
         }
 

@@ -217,8 +217,7 @@ namespace Town
         /// </summary>
         public void UpdateTarget(float amount)
         {
-	        var newTarget = Target + Vector2.right * amount;
-	        Target = newTarget;
+	        Target = Target + Vector2.right * amount;
 
             if (!FullWrap)
             {
@@ -259,8 +258,8 @@ namespace Town
                     // Moves each visible slot by a whole number of grid widths toward the middle
                     // of the bounds. For example, with Width 10 and a gap of 12, the slot moves 10
                     // units.
-                    var sign = (rightBound + leftBound) * 0.5f - Slots[i, j].Transform.position.x;
-                    Vector3 offset = Mathf.RoundToInt(sign/(Width * SlotWidth)) * Width * SlotWidth * Vector3.right;
+                    var gap = (rightBound + leftBound) * 0.5f - Slots[i, j].Transform.position.x;
+                    Vector3 offset = Mathf.RoundToInt(gap/(Width * SlotWidth)) * Width * SlotWidth * Vector3.right;
                     Slots[i, j].Transform.position = Slots[i, j].Transform.position + offset;
                 }
             }            

@@ -46,8 +46,7 @@ namespace Town
             get { return Transform.localPosition; }
             set
             {
-                Vector3 newPos = new Vector3(value.x, value.y, Transform.localPosition.z);
-                Transform.localPosition = newPos;
+                Transform.localPosition = new Vector3(value.x, value.y, Transform.localPosition.z);
             }
         }     
         

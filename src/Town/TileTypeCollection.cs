@@ -45,8 +45,7 @@ namespace Town
                 }
             }
 
-            var tileResource = rarity.GetTile();
-            return tileResource;
+            return rarity.GetTile();
         }
 
         public void AddSuper(ResourceReference superRef)

@@ -93,8 +93,7 @@ namespace Town
                 {
                     // Same final band container scale that GrowRainbow tweens to, so a re-enabled
                     // chest looks like a fully opened one.
-                    var startScale = new Vector3(1f, 0.4f, 1f);
-                    container.localScale = startScale;
+                    container.localScale = new Vector3(1f, 0.4f, 1f);
                 }
 
                 this.m_Opened.SetActive(true);

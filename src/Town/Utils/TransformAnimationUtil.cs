@@ -19,8 +19,7 @@ namespace Town.Utils
             while (elapsed < duration)
             {
                 float t = elapsed / duration;
-                var newPosition = easingMethod(startPosition, target, t);
-                transform.localPosition = newPosition;
+                transform.localPosition = easingMethod(startPosition, target, t);
                 elapsed += Time.deltaTime;
                 yield return null;
             }
