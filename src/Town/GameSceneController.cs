@@ -36,7 +36,7 @@ namespace Town
 		private CharacterManager 	m_CharacterManager;
 		private TileFactory 		m_TileFactory;
 
-		private CoroutineRunner 	m_CR;
+		private CoroutineRunner 	m_TileCoroutineRunner;
 
 	
 
@@ -146,15 +146,15 @@ namespace Town
 				
 				// Tiles share one runner object parented under this controller, created on first
 				// use.
-				if(m_CR == null)
+				if(m_TileCoroutineRunner == null)
 				{
 					GameObject runnerObject = new GameObject();
-					CoroutineRunner cr = runnerObject.AddComponent<CoroutineRunner>();
-					cr.Transform.parent = this.gameObject.GetComponent<Transform>();
-					m_CR = cr;
+					CoroutineRunner runner = runnerObject.AddComponent<CoroutineRunner>();
+					runner.Transform.parent = this.gameObject.GetComponent<Transform>();
+					m_TileCoroutineRunner = runner;
 				}
 
-				return m_CR;
+				return m_TileCoroutineRunner;
 			}
 		}
 
