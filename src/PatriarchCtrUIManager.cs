@@ -37,7 +37,7 @@ public class PatriarchCtrUIManager : MonoBehaviour
     /// </summary>
     public Sprite mainBtnSpON;
     private GameObject mainMenuBtn;
-    private Image MenuBtnChild;
+    private Image MenuBtnImage;
     private Text MenuTexChild;
 
     /// <summary>
@@ -73,7 +73,7 @@ public class PatriarchCtrUIManager : MonoBehaviour
 		partPanel1 = transform.Find("PartTemp/PartPanel1").gameObject;
         partPanel2 = transform.Find("PartTemp/PartPanel2").gameObject;
         mainMenuBtn.GetComponent<Button>().onClick.AddListener(MainMenuBtnOnClick);
-        MenuBtnChild = mainMenuBtn.GetComponent<Image>();
+        MenuBtnImage = mainMenuBtn.GetComponent<Image>();
         MenuTexChild = mainMenuBtn.GetComponentInChildren<Text>();
 
         PanelDic = new Dictionary<PanelType, GameObject>();
@@ -165,7 +165,7 @@ public class PatriarchCtrUIManager : MonoBehaviour
     public void SetPatrBtnShow(bool isShow)
     {
         StopAllCoroutines();
-        StartCoroutine(alphaShow(MenuBtnChild,MenuTexChild,isShow));
+        StartCoroutine(alphaShow(MenuBtnImage,MenuTexChild,isShow));
     }
 
     /// <summary>
@@ -195,7 +195,7 @@ public class PatriarchCtrUIManager : MonoBehaviour
                 panelList.Remove(pType);
             }
         }
-        MenuBtnChild.sprite = panelList.Count == 0 ? mainBtnSpOFF : mainBtnSpON;
+        MenuBtnImage.sprite = panelList.Count == 0 ? mainBtnSpOFF : mainBtnSpON;
     }
 
     private void MainMenuBtnOnClick()
