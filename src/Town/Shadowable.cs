@@ -106,15 +106,15 @@ namespace Town {
 			{
 				return;
 			}
-			// Compares the request, scaled as below, with the already scaled Amount.
-			if (Mathf.Abs(Amount - Mathf.Clamp01(amount * ShadowStrength)) <= 0.0001f)
+			// Input is scaled by 0.05 and clamped, then approached by a quarter of the gap per
+			// call. Example: request 10 targets 0.5; from 0 the first call gives 0.125.
+			amount = Mathf.Clamp01( amount * ShadowStrength );
+			// Compares the scaled request with the already scaled Amount.
+			if (Mathf.Abs(Amount - amount) <= 0.0001f)
 			{
 				return;
 			}
 			
-			// Input is scaled by 0.05 and clamped, then approached by a quarter of the gap per
-			// call. Example: request 10 targets 0.5; from 0 the first call gives 0.125.
-			amount = Mathf.Clamp01( amount * ShadowStrength );
 			Amount = Amount + (amount - Amount) * Response;
 			Amount = Mathf.Clamp01(Amount);
 			PropertyBlock.SetColor("_Color", ShadowColor);
