@@ -50,7 +50,7 @@ namespace UnityEngine
             Input.Reset();
             Resources.Clear();
             AudioListener.pause = false;
-            PlayerPrefs.FilePath = PlayerPrefs.FilePath; // a new start reads the saved prefs afresh
+            PlayerPrefs.Reload(); // a new start reads the saved prefs afresh
         }
 
         /// <summary>Runs the [RuntimeInitializeOnLoadMethod] methods of the given assemblies once.</summary>

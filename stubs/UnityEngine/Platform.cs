@@ -104,8 +104,11 @@ namespace UnityEngine
         public static string FilePath
         {
             get => s_Path;
-            set { s_Path = value; s_Values = null; }
+            set { s_Path = value; Reload(); }
         }
+
+        /// <summary>Drops the values read so far, so the next read takes them from the file afresh.</summary>
+        internal static void Reload() => s_Values = null;
 
         static Dictionary<string, JsonElement> Values
         {
